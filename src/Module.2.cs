@@ -1,7 +1,280 @@
 using System;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
 
 internal unsafe partial class Module
 {
+    private static int aboutDlgTable;
+
+    private static int lanreLixDlgTable;
+
+    [SpecialName]
+    public static CAboutDlg* CAboutDlg_Construct(CAboutDlg* p)
+    {
+        CDialog_Construct((CDialog*)p, 100u, null);
+        *(int*)p = DialogTable(ref aboutDlgTable, CDialog_WindowProc, (wnd, pDX) => CAboutDlg_DoDataExchange((CAboutDlg*)wnd, pDX));
+        return p;
+    }
+
+    /// <summary>
+    /// The message map of a dialog without handlers of its own: everything gets the default.
+    /// </summary>
+    public static int CDialog_WindowProc(CWnd* p, uint message, uint wParam, int lParam)
+    {
+        return CWnd_Default(p);
+    }
+
+    /// <summary>
+    /// A new CString holding text, its characters in arena memory; the caller destroys it.
+    /// </summary>
+    public static int CString_FromText(string text)
+    {
+        sbyte* chars = (sbyte*)Marshal.StringToHGlobalAnsi(text);
+        int str;
+        CString_Construct((ATL.at*)&str, chars);
+        Marshal.FreeHGlobal((IntPtr)chars);
+        return str;
+    }
+
+    public static void CWnd_MessageBoxText(CWnd* p, string text)
+    {
+        int message = CString_FromText(text);
+        CWnd_MessageBox(p, (sbyte*)message, null, 0u);
+        CString_Destruct((ATL.at*)&message);
+    }
+
+    /// <summary>
+    /// Reads a control's text into a CString that the caller destroys.
+    /// </summary>
+    public static int CWnd_GetWindowTextString(CWnd* p)
+    {
+        int text;
+        CString_Construct((ATL.at*)&text);
+        CWnd_GetWindowText(p, (ATL.at*)&text);
+        return text;
+    }
+
+    [SpecialName]
+    public static LanreLixDlg* LanreLixDlg_Construct(LanreLixDlg* p, CWnd* pParent)
+    {
+        CDialog_Construct((CDialog*)p, 102u, pParent);
+        *(int*)p = DialogTable(ref lanreLixDlgTable, LanreLixDlg_WindowProc, (wnd, pDX) => LanreLixDlg_DoDataExchange((LanreLixDlg*)wnd, pDX));
+        // The eleven member controls that DoDataExchange binds, 84 bytes each from 172 on.
+        for (int offset = 172; offset < 1096; offset += 84)
+        {
+            CWnd_Construct((CWnd*)((nint)p + offset));
+        }
+        // 128 is the application's icon.
+        *(int*)((nint)p + 168) = (int)LoadIconA(null, (sbyte*)128);
+        return p;
+    }
+
+    public static void LanreLixDlg_Destruct(LanreLixDlg* p)
+    {
+        CDialog_Destruct((CDialog*)p);
+    }
+
+    /// <summary>
+    /// The main dialog's message map.
+    /// </summary>
+    public static int LanreLixDlg_WindowProc(CWnd* p, uint message, uint wParam, int lParam)
+    {
+        LanreLixDlg* dialog = (LanreLixDlg*)p;
+        switch (message)
+        {
+            // WM_INITDIALOG
+            case 272u:
+                return LanreLixDlg_OnInitDialog(dialog);
+            // WM_TIMER
+            case 275u:
+                LanreLixDlg_OnTimer(dialog, wParam);
+                return 0;
+            // WM_QUERYDRAGICON
+            case 55u:
+                return (int)LanreLixDlg_OnQueryDragIcon(dialog);
+            // WM_USER + 1, which the DP driver sends when a result is ready
+            case 1025u:
+                ProfiBusGateway_ProcessResult(ProfiBusGateway_GetInstance());
+                return 0;
+            // WM_DESTROY
+            case 2u:
+                ProfiBusGateway_Exit(ProfiBusGateway_GetInstance());
+                break;
+            // WM_SYSCOMMAND: 16 is the About box's item in the system menu.
+            case 274u:
+                if (wParam == 16u)
+                {
+                    CAboutDlg* about = (CAboutDlg*)@new(116u);
+                    CAboutDlg_Construct(about);
+                    CDialog_DoModal((CDialog*)about);
+                    CAboutDlg_Destruct(about);
+                    delete((void*)about);
+                    return 0;
+                }
+                break;
+            // WM_COMMAND: BN_CLICKED is 0, so wParam is the button's ID.
+            case 273u:
+                switch (wParam)
+                {
+                    case 1011u:
+                        LanreLixDlg_ShowFirmwareView(dialog);
+                        return 0;
+                    case 1012u:
+                        LanreLixDlg_ShowSettingsView(dialog);
+                        return 0;
+                    case 1001u:
+                        LanreLixDlg_OnButtonStart(dialog);
+                        return 0;
+                    case 1004u:
+                        LanreLixDlg_OnButtonUpload(dialog);
+                        return 0;
+                }
+                break;
+        }
+        return CWnd_Default(p);
+    }
+
+    public static int LanreLixDlg_OnInitDialog(LanreLixDlg* p)
+    {
+        CDialog_OnInitDialog((CDialog*)p);
+        // Timer 1: its first tick sets up the gateway and the uploader.
+        SetTimer((HWND__*)(*(int*)((nint)p + 32)), 1u, 100u, null);
+        return 1;
+    }
+
+    /// <summary>
+    /// The first tick: the gateway sends its results to this dialog, the uploader is made and kept
+    /// at 116, and the dialog starts in the firmware view.
+    /// </summary>
+    public static void aqx(LanreLixDlg* p)
+    {
+        ProfiBusGateway_GetInstance();
+        // 1025 is WM_USER + 1.
+        DPSetUserMsg((HWND__*)(*(int*)((nint)p + 32)), 1025u, 0u, 0u);
+        FirmwareUpload* upload = (FirmwareUpload*)@new(104u);
+        FirmwareUpload_Initialize(upload);
+        *(int*)((nint)p + 116) = (int)upload;
+        LanreLixDlg_ShowFirmwareView(p);
+    }
+
+    /// <summary>
+    /// The Start action follows the view: the settings flag at 125 chooses asf.
+    /// </summary>
+    public static void ara(LanreLixDlg* p)
+    {
+        *(byte*)((nint)p + 128) = *(byte*)((nint)p + 125);
+    }
+
+    public static byte aig(int address)
+    {
+        return (byte)address;
+    }
+
+    /// <summary>
+    /// Start in the firmware view: reads the address from 1002, opens the connection, waits for
+    /// the slave and says whether and in which mode it answered.
+    /// </summary>
+    public static void asb(LanreLixDlg* p)
+    {
+        int text = CWnd_GetWindowTextString((CWnd*)((nint)p + 172));
+        *(int*)((nint)p + 160) = atoi((sbyte*)text);
+        CString_Destruct((ATL.at*)&text);
+        byte address = LanreLixDlg_GetProfibusAddress(p);
+        FirmwareUpload* upload = (FirmwareUpload*)(*(int*)((nint)p + 116));
+        FirmwareUpload_ChangeSlaveAddress(upload, address);
+        FirmwareUpload_SetFC2Address(upload, address);
+        ProfiBusInterface_BihlUndWiedemann* gateway = ProfiBusGateway_GetInstance();
+        bool opened = false;
+        for (int attempt = 0; !opened && attempt < *(int*)((nint)upload + 4); attempt++)
+        {
+            opened = ProfiBusGateway_OpenSlave(gateway, address);
+        }
+        if (opened)
+        {
+            FirmwareUpload_SetConnectionId(upload, *(uint*)((nint)gateway + 1600));
+        }
+        bool kernelMode;
+        string message;
+        if (!FirmwareUpload_WaitForSlave(upload, 1000, &kernelMode))
+        {
+            message = "No slave answers at address " + address + ".";
+        }
+        else if (kernelMode)
+        {
+            message = "Slave " + address + " answers in kernel mode.";
+        }
+        else
+        {
+            message = "Slave " + address + " answers.";
+        }
+        int log = CString_FromText(message);
+        FirmwareUpload_Log(upload, (ATL.at*)&log);
+        CString_Destruct((ATL.at*)&log);
+        CWnd_MessageBoxText((CWnd*)p, message);
+        FirmwareUpload_Finish(upload);
+    }
+
+    /// <summary>
+    /// Start in the settings view: the protocol address, value and brightness dialogs in turn,
+    /// each with its record of the slave. Cancel stops the round.
+    /// </summary>
+    public static void asf(LanreLixDlg* p)
+    {
+        FirmwareUpload* upload = (FirmwareUpload*)(*(int*)((nint)p + 116));
+        SetGetProtocolAddressDialog* protocol = (SetGetProtocolAddressDialog*)@new(216u);
+        SetGetProtocolAddressDialog_Construct(protocol, (CWnd*)p);
+        SetGetProtocolAddressDialog_SetFirmwareUpload(protocol, upload);
+        int result = CDialog_DoModal((CDialog*)protocol);
+        SetGetProtocolAddressDialog_Destruct(protocol);
+        delete((void*)protocol);
+        if (result != 1)
+        {
+            return;
+        }
+        // Record (2, 0) is the value's text.
+        byte* record = stackalloc byte[256];
+        SetGetValueDialog* value = (SetGetValueDialog*)@new(124u);
+        SetGetValueDialog_Construct(value, (CWnd*)p);
+        record[FirmwareUpload_ReadRecord(upload, 2, 0, 255u, record)] = 0;
+        CString_Assign((ATL.at*)((nint)value + 120), (sbyte*)record);
+        result = CDialog_DoModal((CDialog*)value);
+        if (result == 1)
+        {
+            ATL.dj* text = (ATL.dj*)((nint)value + 120);
+            FirmwareUpload_WriteRecord(upload, 2, 0, (uint)CSimpleString_GetLength(text), (byte*)CSimpleString_GetString(text));
+        }
+        SetGetValueDialog_Destruct(value);
+        delete((void*)value);
+        if (result != 1)
+        {
+            return;
+        }
+        // Record (3, 0) is the brightness, one byte.
+        VALBEMEXBrightnessModifierDlg* brightness = (VALBEMEXBrightnessModifierDlg*)@new(376u);
+        VALBEMEXBrightnessModifierDlg_Construct(brightness, (CWnd*)p);
+        FirmwareUpload_ReadRecord(upload, 3, 0, 1u, (byte*)((nint)brightness + 372));
+        if (CDialog_DoModal((CDialog*)brightness) == 1)
+        {
+            byte level = VALBEMEXBrightnessModifierDlg_GetBrightness(brightness);
+            FirmwareUpload_WriteRecord(upload, 3, 0, 1u, &level);
+        }
+        VALBEMEXBrightnessModifierDlg_Destruct(brightness);
+        delete((void*)brightness);
+    }
+
+    /// <summary>
+    /// Upload: the upload dialog, modal, with the uploader.
+    /// </summary>
+    public static void aso(LanreLixDlg* p)
+    {
+        VALBEMEXUploadFileDlg* upload = (VALBEMEXUploadFileDlg*)@new(216u);
+        VALBEMEXUploadFileDlg_Construct(upload, (CWnd*)p);
+        VALBEMEXUploadFileDlg_SetFirmwareUpload(upload, (FirmwareUpload*)(*(int*)((nint)p + 116)));
+        CDialog_DoModal((CDialog*)upload);
+        VALBEMEXUploadFileDlg_Destruct(upload);
+        delete((void*)upload);
+    }
+
     public static void CAboutDlg_Destruct(CAboutDlg* p)
     {
         CDialog_Destruct((CDialog*)p);

@@ -121,4 +121,112 @@ internal unsafe partial class Module
     {
         *(int*)((nint)p + 4) = iSetContentEstablishRetry_i;
     }
+
+    /// <summary>
+    /// Defaults: three tries to open the connection, and a poll interval of 200 ms.
+    /// </summary>
+    public static void ait(FirmwareUpload* p)
+    {
+        *(int*)((nint)p + 4) = 3;
+        *(int*)((nint)p + 8) = 200;
+    }
+
+    public static void aiy(FirmwareUpload* p)
+    {
+        VALBEMEXAutoResetEvent_Construct((VALBEMEXAutoResetEvent*)((nint)p + 12), false);
+    }
+
+    public static void aje(FirmwareUpload* p)
+    {
+        VALBEMEXLogger_Construct((VALBEMEXLogger*)((nint)p + 92));
+    }
+
+    /// <summary>
+    /// Creates the uploader's transmission at offset 56 through the DP async factory, whose four
+    /// settings are the gateway, the poll interval, the slave address and the connection ID, and
+    /// opens it.
+    /// </summary>
+    public static void aiz(FirmwareUpload* p)
+    {
+        ProfiBusInterface_BihlUndWiedemann* gateway = ProfiBusGateway_GetInstance();
+        VALBEMEXProfibusDPAsyncTransmissionFactory* factory = (VALBEMEXProfibusDPAsyncTransmissionFactory*)@new(20u);
+        *(int*)((nint)factory + 4) = (int)gateway;
+        *(int*)((nint)factory + 8) = *(int*)((nint)p + 8);
+        *(byte*)((nint)factory + 12) = *(byte*)((nint)p + 100);
+        *(int*)((nint)factory + 16) = *(int*)((nint)gateway + 1600);
+        VALBEMEXTransmission* transmission = ProfibusDPAsyncTransmissionFactory_Create(factory, (ISWFReceiver*)p, null);
+        delete((void*)factory);
+        *(int*)((nint)p + 56) = (int)transmission;
+        ProfibusDPAsyncTransmission_Open((VALBEMEXProfibusDPAsyncTransmission*)transmission);
+    }
+
+    /// <summary>
+    /// Reads record (slot, index) of the slave that the transmission talks to, over the gateway's
+    /// connection, and returns how many bytes came.
+    /// </summary>
+    public static uint FirmwareUpload_ReadRecord(FirmwareUpload* p, byte slot, byte index, uint length, byte* data)
+    {
+        nint transmission = *(int*)((nint)p + 56);
+        return ProfiBusGateway_ReadAsyncChannel((ProfiBusInterface_BihlUndWiedemann*)(*(int*)(transmission + 56)), *(byte*)(transmission + 64), slot, index, length, data);
+    }
+
+    public static uint FirmwareUpload_WriteRecord(FirmwareUpload* p, byte slot, byte index, uint length, byte* data)
+    {
+        nint transmission = *(int*)((nint)p + 56);
+        return ProfiBusGateway_WriteAsyncChannel((ProfiBusInterface_BihlUndWiedemann*)(*(int*)(transmission + 56)), *(byte*)(transmission + 64), slot, index, length, data);
+    }
+
+    /// <summary>
+    /// Probes the slave: resolves the transmission's station onto the connection and reads its
+    /// record (0, 0), the FC2 address. The event is set when that equals the address at 100; the
+    /// answer is whether the reply and the event come within the timeout.
+    /// </summary>
+    [return: MarshalAs(UnmanagedType.U1)]
+    public static bool aiv(FirmwareUpload* p, int tries, uint timeout)
+    {
+        nint transmission = *(int*)((nint)p + 56);
+        ProfiBusInterface_BihlUndWiedemann* gateway = (ProfiBusInterface_BihlUndWiedemann*)(*(int*)(transmission + 56));
+        byte* record = stackalloc byte[255];
+        for (int attempt = 0; attempt < tries; attempt++)
+        {
+            if (ProfiBusGateway_ResolveAddress(gateway, *(byte*)(transmission + 64)) && FirmwareUpload_ReadRecord(p, 0, 0, 1u, record) == 1u && *record == *(byte*)((nint)p + 100))
+            {
+                VALBEMEXEvent_Set((VALBEMEXEvent*)((nint)p + 12));
+                break;
+            }
+        }
+        return ProfibusDPAsyncTransmission_WaitForReply((VALBEMEXProfibusDPAsyncTransmission*)transmission, timeout) && FirmwareUpload_WaitForEvent(p, timeout);
+    }
+
+    /// <summary>
+    /// The kernel-mode probe asks the same of the address that the caller set at 100.
+    /// </summary>
+    [return: MarshalAs(UnmanagedType.U1)]
+    public static bool aix(FirmwareUpload* p, int tries, uint timeout)
+    {
+        return aiv(p, tries, timeout);
+    }
+
+    /// <summary>
+    /// After the last probe: closes the slave on the gateway and the transmission.
+    /// </summary>
+    public static void aiu(FirmwareUpload* p)
+    {
+        nint transmission = *(int*)((nint)p + 56);
+        ProfiBusGateway_CloseSlave((ProfiBusInterface_BihlUndWiedemann*)(*(int*)(transmission + 56)), *(byte*)(transmission + 64));
+        ProfibusDPAsyncTransmission_Close((VALBEMEXProfibusDPAsyncTransmission*)transmission);
+    }
+
+    /// <summary>
+    /// The transmission at this address now talks to the station ucAddress.
+    /// </summary>
+    public static void aur(int transmission, byte ucAddress)
+    {
+        *(byte*)((nint)transmission + 64) = ucAddress;
+    }
+
+    public static void ajz(FirmwareUpload* p, uint uiCID)
+    {
+        *(int*)((nint)(*(int*)((nint)p + 56)) + 68) = (int)uiCID;
+    }
 }

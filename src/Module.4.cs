@@ -63,4 +63,12 @@ internal unsafe partial class Module
         // Address change is not supported by this interface and always reports failure.
         return false;
     }
+
+    /// <summary>
+    /// The default interface has no state of its own to set.
+    /// </summary>
+    public static ProfiBusInterface* alz(ProfiBusInterface* p)
+    {
+        return p;
+    }
 }

@@ -329,4 +329,14 @@ internal unsafe partial class Module
         }
         return 0u;
     }
+
+    /// <summary>
+    /// Starts the DP driver and its comm thread, which completes the asynchronous requests.
+    /// </summary>
+    public static ProfiBusInterface_BihlUndWiedemann* ang(ProfiBusInterface_BihlUndWiedemann* p)
+    {
+        DPInit(null, null);
+        DPEnableCommThread(1);
+        return p;
+    }
 }

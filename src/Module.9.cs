@@ -108,4 +108,32 @@ internal unsafe partial class Module
         }
         return _Dest;
     }
+
+    /// <summary>
+    /// Destroys the seven CString fields of one flash item, the last first.
+    /// </summary>
+    public static void arh(LanreLixDlg.T_FLASHITEM* p)
+    {
+        CString_Destruct((ATL.at*)((nint)p + 44));
+        CString_Destruct((ATL.at*)((nint)p + 40));
+        CString_Destruct((ATL.at*)((nint)p + 36));
+        CString_Destruct((ATL.at*)((nint)p + 32));
+        CString_Destruct((ATL.at*)((nint)p + 28));
+        CString_Destruct((ATL.at*)((nint)p + 8));
+        CString_Destruct((ATL.at*)p);
+    }
+
+    public static void ats(LanreLixDlg.T_FLASHITEM* _Ptr, uint _Count, LanreLixDlg.T_FLASHITEM* _Val, std.jr* _Al, std._Nonscalar_ptr_iterator_tag tag)
+    {
+        for (; _Count != 0u; _Count--)
+        {
+            FlashItem_CopyConstruct(_Ptr, _Val);
+            _Ptr = (LanreLixDlg.T_FLASHITEM*)((nint)_Ptr + 48);
+        }
+    }
+
+    public static LanreLixDlg.T_FLASHITEM* att(LanreLixDlg.T_FLASHITEM* _First, LanreLixDlg.T_FLASHITEM* _Last, LanreLixDlg.T_FLASHITEM* _Dest, std.jr* _Al, std._Nonscalar_ptr_iterator_tag tag)
+    {
+        return FlashItem_Copy(_First, _Last, _Dest, tag);
+    }
 }

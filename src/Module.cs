@@ -30,6 +30,7 @@ internal unsafe partial class Module
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern int GetVersionExA(_OSVERSIONINFOA* versionInfo);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern void delete(void* memory);
 
@@ -39,9 +40,11 @@ internal unsafe partial class Module
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern int MultiByteToWideChar(uint codePage, uint flags, sbyte* multiByteStr, int multiByteLength, char* wideCharStr, int wideCharLength);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern void AfxThrowOleException(int sc);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern void AfxThrowMemoryException();
 
@@ -63,30 +66,36 @@ internal unsafe partial class Module
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern HINSTANCE__* AtlBaseModule_GetHInstanceAt(ATL.CAtlBaseModule* module, int index);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern int InterlockedIncrement(int* addend);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern int InterlockedDecrement(int* addend);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern void* LocalFree(void* memory);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern void GdipFree(void* ptr);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern void* GdipAlloc(uint size);
 
+    [DllImport("stubs", EntryPoint = "CString_Assign_Text")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern ATL.at* CString_Assign(ATL.at* str, sbyte* source);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SpecialName, SuppressUnmanagedCodeSecurity]
     public static extern ATL.at* CString_Construct(ATL.at* str);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SpecialName, SuppressUnmanagedCodeSecurity]
     public static extern CException* CException_Construct(CException* exception);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern void CString_Destruct(ATL.at* str);
 
@@ -121,16 +130,20 @@ internal unsafe partial class Module
     /// Native allocation; callers below guard a null return and hand the block to delete if
     /// construction throws.
     /// </summary>
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern void* @new(uint size);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
     public static extern bool VALBEMEXEvent_Wait(VALBEMEXEvent* evt, uint timeout);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern sbyte* CSimpleString_GetString(ATL.dj* str);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern void VALBEMEXLogger_Log(VALBEMEXLogger* logger, sbyte* text);
 
@@ -143,9 +156,11 @@ internal unsafe partial class Module
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern int PeekMessageA(tagMSG* msg, HWND__* hWnd, uint filterMin, uint filterMax, uint removeMsg);
 
+    [DllImport("stubs", EntryPoint = "CString_Construct_Copy")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SpecialName, SuppressUnmanagedCodeSecurity]
     public static extern ATL.at* CString_Construct(ATL.at* str, ATL.at* source);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern int CSimpleString_GetLength(ATL.dj* str);
 
@@ -161,6 +176,7 @@ internal unsafe partial class Module
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SpecialName, SuppressUnmanagedCodeSecurity]
     public static extern ATL.at* CString_Construct(ATL.at* str, ATL.IAtlStringMgr* manager);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern int SendMessageA(HWND__* hWnd, uint Msg, uint wParam, int lParam);
 
@@ -173,6 +189,7 @@ internal unsafe partial class Module
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern int wvsprintfA(sbyte* output, sbyte* format, sbyte* arguments);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SpecialName, SuppressUnmanagedCodeSecurity]
     public static extern ATL.dj* CSimpleString_Construct(ATL.dj* str, ATL.ab* source);
 
@@ -182,9 +199,11 @@ internal unsafe partial class Module
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern void StdString_Destruct(std.d* str);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern sbyte* StdString_CStr(std.d* str);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern void* memmove(void* destination, void* source, uint count);
 
@@ -200,6 +219,7 @@ internal unsafe partial class Module
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern int GdiplusStartup(uint* token, Gdiplus.GdiplusStartupInput* input, Gdiplus.GdiplusStartupOutput* output);
 
+    [DllImport("stubs", EntryPoint = "CString_Construct_Text")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SpecialName, SuppressUnmanagedCodeSecurity]
     public static extern ATL.at* CString_Construct(ATL.at* str, sbyte* source);
 
@@ -212,6 +232,7 @@ internal unsafe partial class Module
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern void ReceiveTelegramFactory_Destruct(SWFFCReceiveTelegramFactory* factory);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern void VALBEMEXEvent_Set(VALBEMEXEvent* evt);
 
@@ -236,6 +257,7 @@ internal unsafe partial class Module
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern int __CxxRegisterExceptionObject(void* exceptionPointers, void* storage);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern uint SleepEx(uint milliseconds, int alertable);
 
@@ -251,6 +273,7 @@ internal unsafe partial class Module
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern void* NewArray(uint size);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern int lstrlenA(sbyte* str);
 
@@ -296,24 +319,30 @@ internal unsafe partial class Module
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern FCSendTelegram* SendTelegramFactory_Create(SWFFCSendTelegramFactory* factory, byte address, byte service, byte functionCode, byte* data, uint length, ushort value);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern void CFile_Close(CFile* file);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern void CFile_Abort(CFile* file);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern uint CFile_Read(CFile* file, void* buffer, uint count);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern ulong CFile_GetLength(CFile* file);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern int CFile_Open(CFile* file, sbyte* fileName, uint openFlags, CFileException* error);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SpecialName, SuppressUnmanagedCodeSecurity]
     public static extern CFile* CFile_Construct(CFile* file);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern void CFile_Destruct(CFile* file);
 
@@ -329,21 +358,27 @@ internal unsafe partial class Module
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern CRuntimeClass* CDialog_GetThisClass();
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SpecialName, SuppressUnmanagedCodeSecurity]
     public static extern CDialog* CDialog_Construct(CDialog* dialog, uint templateId, CWnd* parent);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern void CDialog_Destruct(CDialog* dialog);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern CWnd* CWnd_GetDlgItem(CWnd* wnd, int nID);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern int CWnd_ShowWindow(CWnd* wnd, int nCmdShow);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern int CDialog_OnInitDialog(CDialog* dialog);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern int EnableWindow(HWND__* hWnd, int bEnable);
 
@@ -383,42 +418,52 @@ internal unsafe partial class Module
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern uint GetCurrentThreadId();
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern uint DPSetUserMsg(HWND__* hWnd, uint msg_id, uint wPar, uint lPar);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern uint DPEnableCommThread(int fEnable);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern uint RegisterWindowMessageA(sbyte* lpString);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern uint DPInit(sbyte* DLLPath, sbyte* DriverName);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern uint DPExit();
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern uint DPOpenSlave(byte SlaveAddr, DP_DATA* pDP_Data, uint no_communication);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern uint DPCloseSlave(byte SlaveAddr);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern uint DPReadSlaveData(byte SlaveAddr, DP_DATA* pDP_Data, int no_update);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern uint DPWriteSlaveData(byte SlaveAddr, DP_DATA* pDP_Data);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern uint DPGetAsyncResult(ASYNC_RESULT* ar);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern uint DPEReadResult(DPE_RESULT_INFO* result);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern uint DPECreateConnection(uint* cid);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern uint DPESendRequest(DPE_REQUEST_INFO* request);
 
@@ -428,30 +473,37 @@ internal unsafe partial class Module
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern void Sleep(uint dwMilliseconds);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SpecialName, SuppressUnmanagedCodeSecurity]
     public static extern CWnd* CWnd_Construct(CWnd* wnd);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern void CComboBox_Destruct(CComboBox* comboBox);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern void DDX_Control(CDataExchange* pDX, int nIDC, CWnd* rControl);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern void CWnd_SetWindowText(CWnd* wnd, sbyte* lpsz);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern sbyte* CSimpleString_GetBuffer(ATL.dj* str);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern int atoi(sbyte* @string);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern void CWnd_GetWindowText(CWnd* wnd, ATL.at* lpszString);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern int CWnd_MessageBox(CWnd* wnd, sbyte* text, sbyte* caption, uint type);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern void DDX_Text(CDataExchange* pDX, int nIDC, ATL.at* value);
 
@@ -465,6 +517,7 @@ internal unsafe partial class Module
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern void free(void* memory);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern void InitializeCriticalSection(_RTL_CRITICAL_SECTION* criticalSection);
 
@@ -480,6 +533,7 @@ internal unsafe partial class Module
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern void CSliderCtrl_Destruct(CSliderCtrl* slider);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern void CSliderCtrl_SetRange(CSliderCtrl* slider, int minimum, int maximum, int redraw);
 
@@ -489,9 +543,11 @@ internal unsafe partial class Module
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern AFX_MSGMAP* CWinApp_GetThisMessageMap();
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SpecialName, SuppressUnmanagedCodeSecurity]
     public static extern CWinApp* CWinApp_Construct(CWinApp* app, sbyte* appName);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern void CWinApp_Cleanup(CWinApp* app);
 
@@ -504,6 +560,7 @@ internal unsafe partial class Module
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern void CStatic_Destruct(CStatic* label);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern int CDialog_DoModal(CDialog* dialog);
 
@@ -555,11 +612,17 @@ internal unsafe partial class Module
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern int GetClientRect(HWND__* hWnd, tagRECT* rect);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern int CWnd_Default(CWnd* wnd);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern HICON__* LoadIconA(HINSTANCE__* hInstance, sbyte* lpIconName);
+
+    [DllImport("stubs")]
+    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
+    public static extern uint SetTimer(HWND__* hWnd, uint nIDEvent, uint uElapse, void* lpTimerFunc);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern void UDPCommConfig_SetLocalAddress(SWFUDPCommConfig* config, std.d* address, ushort port);
@@ -579,6 +642,7 @@ internal unsafe partial class Module
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern void UDPTransmission_Destruct(SWFUDPTransmission* transmission);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern void CDialog_OnOK(CDialog* dialog);
 
@@ -609,6 +673,7 @@ internal unsafe partial class Module
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern int CString_Find(ATL.at* str, sbyte* sub);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern sbyte* CharNextA(sbyte* current);
 
@@ -642,9 +707,11 @@ internal unsafe partial class Module
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern void SerialTransmission_Destruct(VALBEMEXSerialTransmission* transmission);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SpecialName, SuppressUnmanagedCodeSecurity]
     public static extern VALBEMEXLogger* VALBEMEXLogger_Construct(VALBEMEXLogger* logger);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SpecialName, SuppressUnmanagedCodeSecurity]
     public static extern VALBEMEXAutoResetEvent* VALBEMEXAutoResetEvent_Construct(VALBEMEXAutoResetEvent* evt, bool initialState);
 
@@ -669,6 +736,7 @@ internal unsafe partial class Module
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SpecialName, SuppressUnmanagedCodeSecurity]
     public static extern CFileDialog* CFileDialog_Construct(CFileDialog* dialog, int openFileDialog, sbyte* defaultExt, sbyte* fileName, uint flags, sbyte* filter, CWnd* parent, uint size);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern int memcmp(void* buffer1, void* buffer2, uint count);
 
@@ -732,6 +800,7 @@ internal unsafe partial class Module
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern void VALBEMEXThread_Start(VALBEMEXThread* thread);
 
+    [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SpecialName, SuppressUnmanagedCodeSecurity]
     public static extern VALBEMEXTransmission* VALBEMEXTransmission_Construct(VALBEMEXTransmission* transmission, ISWFReceiver* receiver, ISWFTelegramFactory* telegramFactory);
 
@@ -1167,5 +1236,81 @@ internal unsafe partial class Module
     {
         // The logger is embedded at offset 20 of the transmission.
         VALBEMEXLogger_Log((VALBEMEXLogger*)((nint)p + 20), CSimpleString_GetString((ATL.dj*)log_i));
+    }
+
+    [SpecialName]
+    public static VALBEMEXProfibusViaTCPTransmission* ProfibusViaTCPTransmission_Construct(VALBEMEXProfibusViaTCPTransmission* p, ISWFReceiver* pReceiver_i, ISWFTelegramFactory* pTelegramFactory_i)
+    {
+        VALBEMEXTransmission_Construct((VALBEMEXTransmission*)p, pReceiver_i, pTelegramFactory_i);
+        VALBEMEXLogger_Construct((VALBEMEXLogger*)((nint)p + 20));
+        return p;
+    }
+
+    /// <summary>
+    /// Builds the DP async transmission in p: the base transmission, then the factory's settings,
+    /// the gateway at 56, the poll interval at 60, the slave address at 64 and the connection ID
+    /// at 68.
+    /// </summary>
+    public static VALBEMEXProfibusDPAsyncTransmission* auh(VALBEMEXProfibusDPAsyncTransmission* p, ISWFReceiver* pReceiver_i, ISWFTelegramFactory* pTelegramFactory_i, int gateway, int interval, byte slaveAddress, int connectionId)
+    {
+        VALBEMEXTransmission_Construct((VALBEMEXTransmission*)p, pReceiver_i, pTelegramFactory_i);
+        *(int*)((nint)p + 56) = gateway;
+        *(int*)((nint)p + 60) = interval;
+        *(byte*)((nint)p + 64) = slaveAddress;
+        *(int*)((nint)p + 68) = connectionId;
+        return p;
+    }
+
+    /// <summary>
+    /// Adds a reference to a string's data and returns the same data.
+    /// </summary>
+    public static ATL.CStringData* ali(ATL.CStringData* p)
+    {
+        InterlockedIncrement((int*)((nint)p + 12));
+        return p;
+    }
+
+    /// <summary>
+    /// Forks shared string data: the characters move into a private block for at least nLength
+    /// characters, and the shared data loses this string's reference.
+    /// </summary>
+    public static void aln(ATL.ab* p, int nLength)
+    {
+        ATL.CStringData* data = (ATL.CStringData*)(*(int*)p - 16);
+        int length = *(int*)((nint)data + 4);
+        ATL.CStringData* copy = (ATL.CStringData*)@new((uint)(16 + nLength + 1));
+        *(int*)copy = *(int*)data;
+        *(int*)((nint)copy + 4) = length;
+        *(int*)((nint)copy + 8) = nLength;
+        *(int*)((nint)copy + 12) = 1;
+        memmove((void*)((nint)copy + 16), (void*)((nint)data + 16), (uint)(length + 1));
+        if (InterlockedDecrement((int*)((nint)data + 12)) <= 0)
+        {
+            delete((void*)data);
+        }
+        *(int*)p = (int)((nint)copy + 16);
+    }
+
+    /// <summary>
+    /// Grows a private string block so that it holds nLength characters.
+    /// </summary>
+    public static void alo(ATL.ab* p, int nLength)
+    {
+        ATL.CStringData* data = (ATL.CStringData*)(*(int*)p - 16);
+        ATL.CStringData* grown = (ATL.CStringData*)@new((uint)(16 + nLength + 1));
+        memmove((void*)grown, (void*)data, (uint)(16 + *(int*)((nint)data + 4) + 1));
+        *(int*)((nint)grown + 8) = nLength;
+        delete((void*)data);
+        *(int*)p = (int)((nint)grown + 16);
+    }
+
+    public static void alq(ATL.l* p, sbyte* str_i)
+    {
+        CString_Construct((ATL.at*)p, str_i);
+    }
+
+    public static void alg(ATL.ab* p, ATL.ab* source)
+    {
+        CString_Construct((ATL.at*)p, (ATL.at*)source);
     }
 }
