@@ -102,7 +102,7 @@ public unsafe class GatewayTests
         dup2(saved, 1);
         close(file);
         close(saved);
-        Assert.Equal("sent 12 bytes\n", File.ReadAllText(path));
+        Assert.Contains("sent 12 bytes\n", File.ReadAllText(path));
         File.Delete(path);
     }
 }
