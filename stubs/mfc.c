@@ -73,21 +73,19 @@ static int create_window(int parent, int id, char *cwnd)
     exit(70);
 }
 
-/* The child id of dialog parent, made when it is first named. */
-static int child(int parent, int id)
-{
-    for (int hwnd = 1; hwnd < WINDOWS; hwnd++)
-        if (windows[hwnd].used && windows[hwnd].parent == parent && windows[hwnd].id == id)
-            return hwnd;
-    return create_window(parent, id, NULL);
-}
-
 static int existing_child(int parent, int id)
 {
     for (int hwnd = 1; hwnd < WINDOWS; hwnd++)
         if (windows[hwnd].used && windows[hwnd].parent == parent && windows[hwnd].id == id)
             return hwnd;
     return 0;
+}
+
+/* The child id of dialog parent, made when it is first named. */
+static int child(int parent, int id)
+{
+    int hwnd = existing_child(parent, id);
+    return hwnd ? hwnd : create_window(parent, id, NULL);
 }
 
 /* A control is named as dialog/control in what is printed. */
