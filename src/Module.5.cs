@@ -47,6 +47,7 @@ internal unsafe partial class Module
     {
         // The byte counter allows about 100 waits of 10 ms, roughly one second, before giving up.
         byte attempts = 0;
+        *(int*)((nint)p + 2168) = 0;
         uint error = DPCloseSlave(ucSlaveAddress);
         *(int*)((nint)p + 1580) = (int)error;
         // Only the low 16 bits of a DP return code count as the error; the full value is kept at
@@ -55,7 +56,6 @@ internal unsafe partial class Module
         {
             return false;
         }
-        *(int*)((nint)p + 2168) = 0;
         while (true)
         {
             SleepEx(10u, 0);
@@ -216,13 +216,13 @@ internal unsafe partial class Module
         *(byte*)((nint)p + 1629) = 2;
         *(byte*)((nint)p + 1630) = 0;
         *(byte*)((nint)p + 1631) = 2;
+        *(int*)((nint)p + 2164) = 0;
         uint error = DPESendRequest((DPE_REQUEST_INFO*)request);
         *(int*)((nint)p + 1580) = (int)error;
         if ((error & 65535u) != 0u)
         {
             return false;
         }
-        *(int*)((nint)p + 2164) = 0;
         while (true)
         {
             SleepEx(10u, 0);
@@ -247,13 +247,13 @@ internal unsafe partial class Module
         *(byte*)((nint)p + 1612) = ucSlot;
         *(byte*)((nint)p + 1613) = ucIndex;
         *(byte*)((nint)p + 1614) = (byte)uiNumberOfBytes;
+        *(int*)((nint)p + 2168) = 0;
         uint error = DPESendRequest((DPE_REQUEST_INFO*)((nint)p + 1604));
         *(int*)((nint)p + 1580) = (int)error;
         if ((error & 65535u) != 0u)
         {
             return 0u;
         }
-        *(int*)((nint)p + 2168) = 0;
         while (true)
         {
             SleepEx(10u, 0);
