@@ -923,12 +923,12 @@ internal unsafe partial class Module
     }
 
     /// <summary>
-    /// Lazily created singleton kept in aet; it is not guarded against two threads creating it at
-    /// once, and it is never freed here.
+    /// Lazily created singleton kept in tagPool; it is not guarded against two threads creating it
+    /// at once, and it is never freed here.
     /// </summary>
     public static VALBEMEXTagPool* VALBEMEXTagPool_GetInstance()
     {
-        if (aet == null)
+        if (tagPool == null)
         {
             // One byte is the whole pool state, the last tag handed out, and it starts at 0 so the
             // first tag is 16.
@@ -957,9 +957,9 @@ internal unsafe partial class Module
                     delete((void*)memory);
                 }
             }
-            aet = instance;
+            tagPool = instance;
         }
-        return aet;
+        return tagPool;
     }
 
     [SpecialName]

@@ -393,14 +393,14 @@ internal unsafe partial class Module
     }
 
     /// <summary>
-    /// The first timer tick runs aqx exactly once, guarded by the static aay flag. Every tick still
-    /// goes to default processing.
+    /// The first timer tick runs aqx exactly once, guarded by the static dataInitialized flag.
+    /// Every tick still goes to default processing.
     /// </summary>
     public static void LanreLixDlg_OnTimer(LanreLixDlg* p, uint nIDEvent)
     {
-        if (!aay)
+        if (!dataInitialized)
         {
-            aay = true;
+            dataInitialized = true;
             aqx(p);
         }
         CWnd_Default((CWnd*)p);

@@ -5,7 +5,7 @@ internal unsafe partial class Module
 {
     public static ProfiBusInterface_BihlUndWiedemann* ProfiBusGateway_GetInstance()
     {
-        if (kr == null)
+        if (profibusInterface == null)
         {
             // 2180 bytes must cover every field used below, up to offset 2176.
             ProfiBusInterface_BihlUndWiedemann* memory = (ProfiBusInterface_BihlUndWiedemann*)@new(2180u);
@@ -30,9 +30,9 @@ internal unsafe partial class Module
                     delete((void*)memory);
                 }
             }
-            kr = (AbstractProfibusInterface*)instance;
+            profibusInterface = (AbstractProfibusInterface*)instance;
         }
-        return (ProfiBusInterface_BihlUndWiedemann*)kr;
+        return (ProfiBusInterface_BihlUndWiedemann*)profibusInterface;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]

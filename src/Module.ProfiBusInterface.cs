@@ -3,12 +3,13 @@ using System.Runtime.InteropServices;
 internal unsafe partial class Module
 {
     /// <summary>
-    /// Singleton shared in kr with ProfiBusGateway_GetInstance. Whichever is called first decides
-    /// the concrete type, and the other getter then returns that object under its own cast.
+    /// Singleton shared in profibusInterface with ProfiBusGateway_GetInstance. Whichever is called
+    /// first decides the concrete type, and the other getter then returns that object under its own
+    /// cast.
     /// </summary>
     public static ProfiBusInterface* ProfiBusInterface_GetInstance()
     {
-        if (kr == null)
+        if (profibusInterface == null)
         {
             // 336 bytes is the object size that alz constructs.
             ProfiBusInterface* memory = (ProfiBusInterface*)@new(336u);
@@ -33,9 +34,9 @@ internal unsafe partial class Module
                     delete((void*)memory);
                 }
             }
-            kr = (AbstractProfibusInterface*)instance;
+            profibusInterface = (AbstractProfibusInterface*)instance;
         }
-        return (ProfiBusInterface*)kr;
+        return (ProfiBusInterface*)profibusInterface;
     }
 
     /// <summary>

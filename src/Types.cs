@@ -28,8 +28,8 @@ internal struct VALBEMEXProfibusDPAsyncTransmission { }
 internal struct VALBEMEXTagPool { }
 
 /// <summary>
-/// The one bus interface that kr holds: either the default interface or the gateway, whichever
-/// getter runs first.
+/// The one bus interface that profibusInterface holds: either the default interface or the
+/// gateway, whichever getter runs first.
 /// </summary>
 internal struct AbstractProfibusInterface { }
 
@@ -165,14 +165,14 @@ internal unsafe delegate void DataExchange(CWnd* p, CDataExchange* pDX);
 internal unsafe partial class Module
 {
     // The tag pool's single instance.
-    internal static VALBEMEXTagPool* aet;
+    internal static VALBEMEXTagPool* tagPool;
 
     // The bus interface's single instance, shared by ProfiBusInterface_GetInstance and
     // ProfiBusGateway_GetInstance.
-    internal static AbstractProfibusInterface* kr;
+    internal static AbstractProfibusInterface* profibusInterface;
 
     // Set by the main dialog's first timer tick.
-    internal static bool aay;
+    internal static bool dataInitialized;
 
     // The procedures that the dialogs' tables point to stay alive as long as the program.
     private static readonly List<Delegate> tableEntries = new List<Delegate>();

@@ -95,7 +95,7 @@ public unsafe class BaseTests
     [Fact]
     public void TagPool_HandsOutTagsInSteps16AndSkipsZero()
     {
-        Module.aet = null;
+        Module.tagPool = null;
         VALBEMEXTagPool* pool = Module.VALBEMEXTagPool_GetInstance();
         Assert.True(pool == Module.VALBEMEXTagPool_GetInstance());
         for (int tag = 16; tag <= 240; tag += 16)

@@ -24,14 +24,14 @@ public class StartTests
     }
 }
 
-// Each of these sets the bus interface that kr holds, so they run one after another.
+// Each of these sets the bus interface that profibusInterface holds, so they run one after another.
 public unsafe class GatewayTests
 {
     [Fact]
     public void Gateway_WritesCutToTheOutputLengthAndReadsWhatTheSlaveSendsBack()
     {
         Environment.SetEnvironmentVariable("LANRELIX_SLAVES", "12");
-        Module.kr = null;
+        Module.profibusInterface = null;
         ProfiBusInterface_BihlUndWiedemann* gateway = Module.ProfiBusGateway_GetInstance();
         byte[] data = Enumerable.Range(1, 40).Select(i => (byte)i).ToArray();
         byte[] read = new byte[255];
@@ -45,20 +45,20 @@ public unsafe class GatewayTests
             Assert.Equal(0u, Module.ProfiBusGateway_ReadData_FromSlave(gateway, 13, inputs));
         }
         Assert.True(Module.ProfiBusGateway_Exit(gateway));
-        Module.kr = null;
+        Module.profibusInterface = null;
     }
 
     [Fact]
     public void DefaultInterface_WhenItComesFirst_DoesNoBusIOAndRefusesAddressChanges()
     {
-        Module.kr = null;
+        Module.profibusInterface = null;
         ProfiBusInterface* bus = Module.ProfiBusInterface_GetInstance();
         Assert.Equal((nint)bus, (nint)Module.ProfiBusGateway_GetInstance());
         byte data = 9;
         Assert.Equal(0u, Module.ProfiBusInterface_WriteData_ToSlave(bus, 3, 1u, &data));
         Assert.Equal(0u, Module.ProfiBusInterface_ReadData_FromSlave(bus, 3, &data));
         Assert.False(Module.ProfiBusInterface_ChangeAddress(bus, 3, 4));
-        Module.kr = null;
+        Module.profibusInterface = null;
     }
 
     [Fact]
