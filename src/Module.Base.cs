@@ -893,12 +893,13 @@ internal unsafe partial class Module
 
     /// <summary>
     /// Copy constructor that shares the string buffer; the data header sits 16 bytes before the
-    /// character pointer, and the new string points 16 bytes past the header ali returns.
+    /// character pointer, and the new string points 16 bytes past the header CStringData_AddRef
+    /// returns.
     /// </summary>
     [SpecialName]
     public static VALBEMEXString* VALBEMEXString_Construct(VALBEMEXString* p, VALBEMEXString* source)
     {
-        ATL.CStringData* data = ali((ATL.CStringData*)(*(int*)source - 16));
+        ATL.CStringData* data = CStringData_AddRef((ATL.CStringData*)(*(int*)source - 16));
         *(int*)p = (int)((nint)data + 16);
         return p;
     }
@@ -1022,7 +1023,7 @@ internal unsafe partial class Module
         // A shared buffer (reference count above 1) is copied into a private one before writing.
         if (*(int*)((nint)data + 12) > 1)
         {
-            aln(p, nLength);
+            CSimpleString_Fork(p, nLength);
         }
         else
         {
@@ -1044,7 +1045,7 @@ internal unsafe partial class Module
                 {
                     newLength = nLength;
                 }
-                alo(p, newLength);
+                CSimpleString_Reallocate(p, newLength);
             }
         }
     }
@@ -1052,7 +1053,7 @@ internal unsafe partial class Module
     [SpecialName]
     public static VALBEMEXString* VALBEMEXString_Construct(VALBEMEXString* p, sbyte* str_i)
     {
-        alq((ATL.l*)p, str_i);
+        CString_Construct((ATL.at*)p, str_i);
         return p;
     }
 
@@ -1109,7 +1110,7 @@ internal unsafe partial class Module
         ATL.CStringData* data = (ATL.CStringData*)(*(int*)p - 16);
         if (*(int*)((nint)data + 12) > 1)
         {
-            aln(p, *(int*)((nint)data + 4));
+            CSimpleString_Fork(p, *(int*)((nint)data + 4));
         }
         return (sbyte*)(*(int*)p);
     }
@@ -1165,7 +1166,8 @@ internal unsafe partial class Module
 
     public static VALBEMEXTransmission* ProfibusDPAsyncTransmissionFactory_Create(VALBEMEXProfibusDPAsyncTransmissionFactory* p, ISWFReceiver* pReceiver_i, ISWFTelegramFactory* pTelegramFactory_i)
     {
-        // 72 bytes is the size of the transmission object built by auh; it must match that layout.
+        // 72 bytes is the size of the transmission object built by
+        // ProfibusDPAsyncTransmission_Construct; it must match that layout.
         VALBEMEXProfibusDPAsyncTransmission* memory = (VALBEMEXProfibusDPAsyncTransmission*)@new(72u);
         bool constructed = false;
         VALBEMEXProfibusDPAsyncTransmission* transmission;
@@ -1175,7 +1177,7 @@ internal unsafe partial class Module
             {
                 // The factory passes its stored settings, at offsets 4, 8, 12 (one byte) and 16,
                 // on to the transmission.
-                transmission = auh(memory, pReceiver_i, pTelegramFactory_i, *(int*)((nint)p + 4), *(int*)((nint)p + 8), *(byte*)((nint)p + 12), *(int*)((nint)p + 16));
+                transmission = ProfibusDPAsyncTransmission_Construct(memory, pReceiver_i, pTelegramFactory_i, *(int*)((nint)p + 4), *(int*)((nint)p + 8), *(byte*)((nint)p + 12), *(int*)((nint)p + 16));
             }
             else
             {
@@ -1251,7 +1253,7 @@ internal unsafe partial class Module
     /// the gateway at 56, the poll interval at 60, the slave address at 64 and the connection ID
     /// at 68.
     /// </summary>
-    public static VALBEMEXProfibusDPAsyncTransmission* auh(VALBEMEXProfibusDPAsyncTransmission* p, ISWFReceiver* pReceiver_i, ISWFTelegramFactory* pTelegramFactory_i, int gateway, int interval, byte slaveAddress, int connectionId)
+    public static VALBEMEXProfibusDPAsyncTransmission* ProfibusDPAsyncTransmission_Construct(VALBEMEXProfibusDPAsyncTransmission* p, ISWFReceiver* pReceiver_i, ISWFTelegramFactory* pTelegramFactory_i, int gateway, int interval, byte slaveAddress, int connectionId)
     {
         VALBEMEXTransmission_Construct((VALBEMEXTransmission*)p, pReceiver_i, pTelegramFactory_i);
         *(int*)((nint)p + 56) = gateway;
@@ -1264,7 +1266,7 @@ internal unsafe partial class Module
     /// <summary>
     /// Adds a reference to a string's data and returns the same data.
     /// </summary>
-    public static ATL.CStringData* ali(ATL.CStringData* p)
+    public static ATL.CStringData* CStringData_AddRef(ATL.CStringData* p)
     {
         InterlockedIncrement((int*)((nint)p + 12));
         return p;
@@ -1274,7 +1276,7 @@ internal unsafe partial class Module
     /// Forks shared string data: the characters move into a private block for at least nLength
     /// characters, and the shared data loses this string's reference.
     /// </summary>
-    public static void aln(ATL.ab* p, int nLength)
+    public static void CSimpleString_Fork(ATL.ab* p, int nLength)
     {
         ATL.CStringData* data = (ATL.CStringData*)(*(int*)p - 16);
         int length = *(int*)((nint)data + 4);
@@ -1294,7 +1296,7 @@ internal unsafe partial class Module
     /// <summary>
     /// Grows a private string block so that it holds nLength characters.
     /// </summary>
-    public static void alo(ATL.ab* p, int nLength)
+    public static void CSimpleString_Reallocate(ATL.ab* p, int nLength)
     {
         ATL.CStringData* data = (ATL.CStringData*)(*(int*)p - 16);
         ATL.CStringData* grown = (ATL.CStringData*)@new((uint)(16 + nLength + 1));
@@ -1302,15 +1304,5 @@ internal unsafe partial class Module
         *(int*)((nint)grown + 8) = nLength;
         delete((void*)data);
         *(int*)p = (int)((nint)grown + 16);
-    }
-
-    public static void alq(ATL.l* p, sbyte* str_i)
-    {
-        CString_Construct((ATL.at*)p, str_i);
-    }
-
-    public static void alg(ATL.ab* p, ATL.ab* source)
-    {
-        CString_Construct((ATL.at*)p, (ATL.at*)source);
     }
 }

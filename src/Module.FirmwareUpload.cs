@@ -8,16 +8,16 @@ internal unsafe partial class Module
     /// </summary>
     public static void FirmwareUpload_Initialize(FirmwareUpload* p)
     {
-        ait(p);
-        aiy(p);
-        aje(p);
-        aiz(p);
+        FirmwareUpload_InitDefaults(p);
+        FirmwareUpload_InitEvent(p);
+        FirmwareUpload_InitLogger(p);
+        FirmwareUpload_InitTransmission(p);
     }
 
     public static void FirmwareUpload_Finish(FirmwareUpload* p)
     {
-        aiv(p, 1, (uint)(*(int*)((nint)p + 8)));
-        aiu(p);
+        FirmwareUpload_IsReachable(p, 1, (uint)(*(int*)((nint)p + 8)));
+        FirmwareUpload_CloseConnection(p);
     }
 
     /// <summary>
@@ -38,13 +38,13 @@ internal unsafe partial class Module
         }
         for (int attempt = 0; attempt <= attempts; attempt++)
         {
-            bool reachable = aiv(p, 1, (uint)interval);
+            bool reachable = FirmwareUpload_IsReachable(p, 1, (uint)interval);
             if (reachable)
             {
                 return reachable;
             }
             *(byte*)((nint)p + 100) = 254;
-            bool reachableInKernelMode = aix(p, 1, (uint)interval);
+            bool reachableInKernelMode = FirmwareUpload_IsReachableInKernelMode(p, 1, (uint)interval);
             if (reachableInKernelMode)
             {
                 if (pbReachableInKernelMode != null)
@@ -71,7 +71,7 @@ internal unsafe partial class Module
         int attempts = iTimeout / interval;
         for (int attempt = 0; attempt <= attempts; attempt++)
         {
-            bool reachable = aiv(p, 1, (uint)interval);
+            bool reachable = FirmwareUpload_IsReachable(p, 1, (uint)interval);
             if (reachable)
             {
                 return reachable;
@@ -93,7 +93,7 @@ internal unsafe partial class Module
 
     public static void FirmwareUpload_ChangeSlaveAddress(FirmwareUpload* p, byte ucNewProfiSlaveAddress)
     {
-        aur(*(int*)((nint)p + 56), ucNewProfiSlaveAddress);
+        ProfibusDPAsyncTransmission_SetSlaveAddress(*(int*)((nint)p + 56), ucNewProfiSlaveAddress);
     }
 
     public static void FirmwareUpload_SetFC2Address(FirmwareUpload* p, byte byFC2Address)
@@ -114,7 +114,7 @@ internal unsafe partial class Module
 
     public static void FirmwareUpload_SetConnectionId(FirmwareUpload* p, uint uiCID)
     {
-        ajz(p, uiCID);
+        FirmwareUpload_SetTransmissionConnectionId(p, uiCID);
     }
 
     public static void FirmwareUpload_SetContentEstablishRetry(FirmwareUpload* p, int iSetContentEstablishRetry_i)
@@ -125,18 +125,18 @@ internal unsafe partial class Module
     /// <summary>
     /// Defaults: three tries to open the connection, and a poll interval of 200 ms.
     /// </summary>
-    public static void ait(FirmwareUpload* p)
+    public static void FirmwareUpload_InitDefaults(FirmwareUpload* p)
     {
         *(int*)((nint)p + 4) = 3;
         *(int*)((nint)p + 8) = 200;
     }
 
-    public static void aiy(FirmwareUpload* p)
+    public static void FirmwareUpload_InitEvent(FirmwareUpload* p)
     {
         VALBEMEXAutoResetEvent_Construct((VALBEMEXAutoResetEvent*)((nint)p + 12), false);
     }
 
-    public static void aje(FirmwareUpload* p)
+    public static void FirmwareUpload_InitLogger(FirmwareUpload* p)
     {
         VALBEMEXLogger_Construct((VALBEMEXLogger*)((nint)p + 92));
     }
@@ -146,7 +146,7 @@ internal unsafe partial class Module
     /// settings are the gateway, the poll interval, the slave address and the connection ID, and
     /// opens it.
     /// </summary>
-    public static void aiz(FirmwareUpload* p)
+    public static void FirmwareUpload_InitTransmission(FirmwareUpload* p)
     {
         ProfiBusInterface_BihlUndWiedemann* gateway = ProfiBusGateway_GetInstance();
         VALBEMEXProfibusDPAsyncTransmissionFactory* factory = (VALBEMEXProfibusDPAsyncTransmissionFactory*)@new(20u);
@@ -182,7 +182,7 @@ internal unsafe partial class Module
     /// answer is whether the reply and the event come within the timeout.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    public static bool aiv(FirmwareUpload* p, int tries, uint timeout)
+    public static bool FirmwareUpload_IsReachable(FirmwareUpload* p, int tries, uint timeout)
     {
         nint transmission = *(int*)((nint)p + 56);
         ProfiBusInterface_BihlUndWiedemann* gateway = (ProfiBusInterface_BihlUndWiedemann*)(*(int*)(transmission + 56));
@@ -202,15 +202,15 @@ internal unsafe partial class Module
     /// The kernel-mode probe asks the same of the address that the caller set at 100.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    public static bool aix(FirmwareUpload* p, int tries, uint timeout)
+    public static bool FirmwareUpload_IsReachableInKernelMode(FirmwareUpload* p, int tries, uint timeout)
     {
-        return aiv(p, tries, timeout);
+        return FirmwareUpload_IsReachable(p, tries, timeout);
     }
 
     /// <summary>
     /// After the last probe: closes the slave on the gateway and the transmission.
     /// </summary>
-    public static void aiu(FirmwareUpload* p)
+    public static void FirmwareUpload_CloseConnection(FirmwareUpload* p)
     {
         nint transmission = *(int*)((nint)p + 56);
         ProfiBusGateway_CloseSlave((ProfiBusInterface_BihlUndWiedemann*)(*(int*)(transmission + 56)), *(byte*)(transmission + 64));
@@ -220,12 +220,12 @@ internal unsafe partial class Module
     /// <summary>
     /// The transmission at this address now talks to the station ucAddress.
     /// </summary>
-    public static void aur(int transmission, byte ucAddress)
+    public static void ProfibusDPAsyncTransmission_SetSlaveAddress(int transmission, byte ucAddress)
     {
         *(byte*)((nint)transmission + 64) = ucAddress;
     }
 
-    public static void ajz(FirmwareUpload* p, uint uiCID)
+    public static void FirmwareUpload_SetTransmissionConnectionId(FirmwareUpload* p, uint uiCID)
     {
         *(int*)((nint)(*(int*)((nint)p + 56)) + 68) = (int)uiCID;
     }

@@ -39,25 +39,25 @@ internal unsafe partial class Module
 
     public static LanreLixDlg.T_FLASHITEM* FlashItemVector_UninitializedFill(std.jp* p, LanreLixDlg.T_FLASHITEM* _Ptr, uint _Count, LanreLixDlg.T_FLASHITEM* _Val)
     {
-        ats(_Ptr, _Count, _Val, (std.jr*)p, default(std._Nonscalar_ptr_iterator_tag));
+        FlashItem_UninitializedFill(_Ptr, _Count, _Val, (std.jr*)p, default(std._Nonscalar_ptr_iterator_tag));
         return (LanreLixDlg.T_FLASHITEM*)((int)(_Count * 48u) + (nint)_Ptr);
     }
 
     public static LanreLixDlg.T_FLASHITEM* FlashItemVector_UninitializedCopy(std.jp* p, LanreLixDlg.T_FLASHITEM* _First, LanreLixDlg.T_FLASHITEM* _Last, LanreLixDlg.T_FLASHITEM* _Ptr)
     {
-        return att(_First, _Last, _Ptr, (std.jr*)p, default(std._Nonscalar_ptr_iterator_tag));
+        return FlashItem_UninitializedCopy(_First, _Last, _Ptr, (std.jr*)p, default(std._Nonscalar_ptr_iterator_tag));
     }
 
     /// <summary>
-    /// Each CString field is copied by alg; the bytes and ints between them are plain copies. This
-    /// must follow the 48-byte layout.
+    /// Each CString field is copied by CString_Construct; the bytes and ints between them are plain
+    /// copies. This must follow the 48-byte layout.
     /// </summary>
     [SpecialName]
     public static LanreLixDlg.T_FLASHITEM* FlashItem_CopyConstruct(LanreLixDlg.T_FLASHITEM* p, LanreLixDlg.T_FLASHITEM* source)
     {
-        alg((ATL.ab*)p, (ATL.ab*)source);
+        CString_Construct((ATL.at*)p, (ATL.at*)source);
         *(byte*)((nint)p + 4) = *(byte*)((nint)source + 4);
-        alg((ATL.ab*)((nint)p + 8), (ATL.ab*)((nint)source + 8));
+        CString_Construct((ATL.at*)((nint)p + 8), (ATL.at*)((nint)source + 8));
         *(byte*)((nint)p + 12) = *(byte*)((nint)source + 12);
         *(byte*)((nint)p + 13) = *(byte*)((nint)source + 13);
         *(byte*)((nint)p + 14) = *(byte*)((nint)source + 14);
@@ -66,11 +66,11 @@ internal unsafe partial class Module
         *(byte*)((nint)p + 24) = *(byte*)((nint)source + 24);
         *(byte*)((nint)p + 25) = *(byte*)((nint)source + 25);
         *(byte*)((nint)p + 26) = *(byte*)((nint)source + 26);
-        alg((ATL.ab*)((nint)p + 28), (ATL.ab*)((nint)source + 28));
-        alg((ATL.ab*)((nint)p + 32), (ATL.ab*)((nint)source + 32));
-        alg((ATL.ab*)((nint)p + 36), (ATL.ab*)((nint)source + 36));
-        alg((ATL.ab*)((nint)p + 40), (ATL.ab*)((nint)source + 40));
-        alg((ATL.ab*)((nint)p + 44), (ATL.ab*)((nint)source + 44));
+        CString_Construct((ATL.at*)((nint)p + 28), (ATL.at*)((nint)source + 28));
+        CString_Construct((ATL.at*)((nint)p + 32), (ATL.at*)((nint)source + 32));
+        CString_Construct((ATL.at*)((nint)p + 36), (ATL.at*)((nint)source + 36));
+        CString_Construct((ATL.at*)((nint)p + 40), (ATL.at*)((nint)source + 40));
+        CString_Construct((ATL.at*)((nint)p + 44), (ATL.at*)((nint)source + 44));
         return p;
     }
 
@@ -89,7 +89,7 @@ internal unsafe partial class Module
     {
         while ((nint)_First != (nint)_Last)
         {
-            arh(_First);
+            FlashItem_Destruct(_First);
             _First = (LanreLixDlg.T_FLASHITEM*)((nint)_First + 48);
         }
     }
@@ -112,7 +112,7 @@ internal unsafe partial class Module
     /// <summary>
     /// Destroys the seven CString fields of one flash item, the last first.
     /// </summary>
-    public static void arh(LanreLixDlg.T_FLASHITEM* p)
+    public static void FlashItem_Destruct(LanreLixDlg.T_FLASHITEM* p)
     {
         CString_Destruct((ATL.at*)((nint)p + 44));
         CString_Destruct((ATL.at*)((nint)p + 40));
@@ -123,7 +123,7 @@ internal unsafe partial class Module
         CString_Destruct((ATL.at*)p);
     }
 
-    public static void ats(LanreLixDlg.T_FLASHITEM* _Ptr, uint _Count, LanreLixDlg.T_FLASHITEM* _Val, std.jr* _Al, std._Nonscalar_ptr_iterator_tag tag)
+    public static void FlashItem_UninitializedFill(LanreLixDlg.T_FLASHITEM* _Ptr, uint _Count, LanreLixDlg.T_FLASHITEM* _Val, std.jr* _Al, std._Nonscalar_ptr_iterator_tag tag)
     {
         for (; _Count != 0u; _Count--)
         {
@@ -132,7 +132,7 @@ internal unsafe partial class Module
         }
     }
 
-    public static LanreLixDlg.T_FLASHITEM* att(LanreLixDlg.T_FLASHITEM* _First, LanreLixDlg.T_FLASHITEM* _Last, LanreLixDlg.T_FLASHITEM* _Dest, std.jr* _Al, std._Nonscalar_ptr_iterator_tag tag)
+    public static LanreLixDlg.T_FLASHITEM* FlashItem_UninitializedCopy(LanreLixDlg.T_FLASHITEM* _First, LanreLixDlg.T_FLASHITEM* _Last, LanreLixDlg.T_FLASHITEM* _Dest, std.jr* _Al, std._Nonscalar_ptr_iterator_tag tag)
     {
         return FlashItem_Copy(_First, _Last, _Dest, tag);
     }

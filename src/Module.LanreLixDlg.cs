@@ -146,7 +146,7 @@ internal unsafe partial class Module
     /// The first tick: the gateway sends its results to this dialog, the uploader is made and kept
     /// at 116, and the dialog starts in the firmware view.
     /// </summary>
-    public static void aqx(LanreLixDlg* p)
+    public static void LanreLixDlg_InitData(LanreLixDlg* p)
     {
         ProfiBusGateway_GetInstance();
         // 1025 is WM_USER + 1.
@@ -158,14 +158,15 @@ internal unsafe partial class Module
     }
 
     /// <summary>
-    /// The Start action follows the view: the settings flag at 125 chooses asf.
+    /// The Start action follows the view: the settings flag at 125 chooses
+    /// LanreLixDlg_RunSettingsRound.
     /// </summary>
-    public static void ara(LanreLixDlg* p)
+    public static void LanreLixDlg_SetStartAction(LanreLixDlg* p)
     {
         *(byte*)((nint)p + 128) = *(byte*)((nint)p + 125);
     }
 
-    public static byte aig(int address)
+    public static byte ToProfibusAddress(int address)
     {
         return (byte)address;
     }
@@ -174,7 +175,7 @@ internal unsafe partial class Module
     /// Start in the firmware view: reads the address from 1002, opens the connection, waits for
     /// the slave and says whether and in which mode it answered.
     /// </summary>
-    public static void asb(LanreLixDlg* p)
+    public static void LanreLixDlg_CheckSlave(LanreLixDlg* p)
     {
         int text = CWnd_GetWindowTextString((CWnd*)((nint)p + 172));
         *(int*)((nint)p + 160) = atoi((sbyte*)text);
@@ -218,7 +219,7 @@ internal unsafe partial class Module
     /// Start in the settings view: the protocol address, value and brightness dialogs in turn,
     /// each with its record of the slave. Cancel stops the round.
     /// </summary>
-    public static void asf(LanreLixDlg* p)
+    public static void LanreLixDlg_RunSettingsRound(LanreLixDlg* p)
     {
         FirmwareUpload* upload = (FirmwareUpload*)(*(int*)((nint)p + 116));
         SetGetProtocolAddressDialog* protocol = (SetGetProtocolAddressDialog*)@new(216u);
@@ -265,7 +266,7 @@ internal unsafe partial class Module
     /// <summary>
     /// Upload: the upload dialog, modal, with the uploader.
     /// </summary>
-    public static void aso(LanreLixDlg* p)
+    public static void LanreLixDlg_OpenUploadDialog(LanreLixDlg* p)
     {
         VALBEMEXUploadFileDlg* upload = (VALBEMEXUploadFileDlg*)@new(216u);
         VALBEMEXUploadFileDlg_Construct(upload, (CWnd*)p);
@@ -319,9 +320,9 @@ internal unsafe partial class Module
         CWnd_ShowWindow(CWnd_GetDlgItem((CWnd*)p, 1003), 1);
         CWnd_ShowWindow((CWnd*)((nint)p + 256), 1);
         CWnd_ShowWindow((CWnd*)((nint)p + 592), 0);
-        // ara runs after the 256 and 592 controls have their visibility set and before the per-ID
-        // visibility changes.
-        ara(p);
+        // LanreLixDlg_SetStartAction runs after the 256 and 592 controls have their visibility set
+        // and before the per-ID visibility changes.
+        LanreLixDlg_SetStartAction(p);
         CWnd_ShowWindow(CWnd_GetDlgItem((CWnd*)p, 1018), 0);
         CWnd_ShowWindow(CWnd_GetDlgItem((CWnd*)p, 1014), 0);
         CWnd_ShowWindow(CWnd_GetDlgItem((CWnd*)p, 1010), 0);
@@ -351,7 +352,7 @@ internal unsafe partial class Module
         *(byte*)((nint)p + 125) = 1;
         CWnd_ShowWindow((CWnd*)((nint)p + 256), 0);
         CWnd_ShowWindow((CWnd*)((nint)p + 592), 1);
-        ara(p);
+        LanreLixDlg_SetStartAction(p);
         CWnd_ShowWindow(CWnd_GetDlgItem((CWnd*)p, 1018), 1);
         CWnd_ShowWindow(CWnd_GetDlgItem((CWnd*)p, 1014), 1);
         CWnd_ShowWindow(CWnd_GetDlgItem((CWnd*)p, 1010), 1);
@@ -371,37 +372,38 @@ internal unsafe partial class Module
 
     public static void LanreLixDlg_OnButtonStart(LanreLixDlg* p)
     {
-        // The byte at offset 128 chooses which action the Start button runs, asb or asf.
+        // The byte at offset 128 chooses which action the Start button runs, LanreLixDlg_CheckSlave
+        // or LanreLixDlg_RunSettingsRound.
         if (*(byte*)((nint)p + 128) == 0)
         {
-            asb(p);
+            LanreLixDlg_CheckSlave(p);
         }
         else
         {
-            asf(p);
+            LanreLixDlg_RunSettingsRound(p);
         }
     }
 
     public static byte LanreLixDlg_GetProfibusAddress(LanreLixDlg* p)
     {
-        return aig(*(int*)((nint)p + 160));
+        return ToProfibusAddress(*(int*)((nint)p + 160));
     }
 
     public static void LanreLixDlg_OnButtonUpload(LanreLixDlg* p)
     {
-        aso(p);
+        LanreLixDlg_OpenUploadDialog(p);
     }
 
     /// <summary>
-    /// The first timer tick runs aqx exactly once, guarded by the static dataInitialized flag.
-    /// Every tick still goes to default processing.
+    /// The first timer tick runs LanreLixDlg_InitData exactly once, guarded by the static
+    /// dataInitialized flag. Every tick still goes to default processing.
     /// </summary>
     public static void LanreLixDlg_OnTimer(LanreLixDlg* p, uint nIDEvent)
     {
         if (!dataInitialized)
         {
             dataInitialized = true;
-            aqx(p);
+            LanreLixDlg_InitData(p);
         }
         CWnd_Default((CWnd*)p);
     }

@@ -15,7 +15,7 @@ internal unsafe partial class Module
             {
                 if (memory != null)
                 {
-                    instance = ang(memory);
+                    instance = ProfiBusGateway_Construct(memory);
                 }
                 else
                 {
@@ -333,7 +333,7 @@ internal unsafe partial class Module
     /// <summary>
     /// Starts the DP driver and its comm thread, which completes the asynchronous requests.
     /// </summary>
-    public static ProfiBusInterface_BihlUndWiedemann* ang(ProfiBusInterface_BihlUndWiedemann* p)
+    public static ProfiBusInterface_BihlUndWiedemann* ProfiBusGateway_Construct(ProfiBusInterface_BihlUndWiedemann* p)
     {
         DPInit(null, null);
         DPEnableCommThread(1);

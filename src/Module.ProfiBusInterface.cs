@@ -11,7 +11,7 @@ internal unsafe partial class Module
     {
         if (profibusInterface == null)
         {
-            // 336 bytes is the object size that alz constructs.
+            // 336 bytes is the object size that ProfiBusInterface_Construct constructs.
             ProfiBusInterface* memory = (ProfiBusInterface*)@new(336u);
             bool constructed = false;
             ProfiBusInterface* instance;
@@ -19,7 +19,7 @@ internal unsafe partial class Module
             {
                 if (memory != null)
                 {
-                    instance = alz(memory);
+                    instance = ProfiBusInterface_Construct(memory);
                 }
                 else
                 {
@@ -68,7 +68,7 @@ internal unsafe partial class Module
     /// <summary>
     /// The default interface has no state of its own to set.
     /// </summary>
-    public static ProfiBusInterface* alz(ProfiBusInterface* p)
+    public static ProfiBusInterface* ProfiBusInterface_Construct(ProfiBusInterface* p)
     {
         return p;
     }

@@ -12,15 +12,15 @@ internal unsafe partial class Module
     public static void SetGetProtocolAddressDialog_OnSelChangeProtocol(SetGetProtocolAddressDialog* p)
     {
         // 327 is CB_GETCURSEL on the protocol combo box whose handle is at offset 164.
-        aog(p, (uint)SendMessageA((HWND__*)(*(int*)((nint)p + 164)), 327u, 0u, 0));
-        aol(p);
+        SetGetProtocolAddressDialog_SetProtocolIndex(p, (uint)SendMessageA((HWND__*)(*(int*)((nint)p + 164)), 327u, 0u, 0));
+        SetGetProtocolAddressDialog_UpdateAddressField(p);
     }
 
     public static int SetGetProtocolAddressDialog_OnInitDialog(SetGetProtocolAddressDialog* p)
     {
         CDialog_OnInitDialog((CDialog*)p);
-        aof(p);
-        aol(p);
+        SetGetProtocolAddressDialog_InitData(p);
+        SetGetProtocolAddressDialog_UpdateAddressField(p);
         return 1;
     }
 
@@ -130,7 +130,7 @@ internal unsafe partial class Module
     /// Fills the protocol list in ReadProtocolType's order and shows the slave's record (1, 0),
     /// its protocol code and six address bytes, if it has one.
     /// </summary>
-    public static void aof(SetGetProtocolAddressDialog* p)
+    public static void SetGetProtocolAddressDialog_InitData(SetGetProtocolAddressDialog* p)
     {
         HWND__* list = (HWND__*)(*(int*)((nint)p + 164));
         foreach (string name in new[] { "Protocol 0", "Protocol 3", "Protocol 4" })
@@ -143,7 +143,7 @@ internal unsafe partial class Module
         byte* record = stackalloc byte[255];
         if (FirmwareUpload_ReadRecord((FirmwareUpload*)(*(int*)((nint)p + 128)), 1, 0, 7u, record) == 7u)
         {
-            aog(p, record[0] == 3 ? 1u : record[0] == 4 ? 2u : 0u);
+            SetGetProtocolAddressDialog_SetProtocolIndex(p, record[0] == 3 ? 1u : record[0] == 4 ? 2u : 0u);
             memmove((void*)((nint)p + 116), (void*)(record + 1), 6u);
             int address = CString_FromText(string.Join(".", record[1], record[2], record[3], record[4], record[5], record[6]));
             CWnd_SetWindowText(CWnd_GetDlgItem((CWnd*)p, 1042), (sbyte*)address);
@@ -153,7 +153,7 @@ internal unsafe partial class Module
         SendMessageA(list, 334u, *(byte*)((nint)p + 122), 0);
     }
 
-    public static void aog(SetGetProtocolAddressDialog* p, uint nIndex)
+    public static void SetGetProtocolAddressDialog_SetProtocolIndex(SetGetProtocolAddressDialog* p, uint nIndex)
     {
         *(byte*)((nint)p + 122) = (byte)nIndex;
     }
@@ -161,7 +161,7 @@ internal unsafe partial class Module
     /// <summary>
     /// The address field 1042 is only for protocol 3.
     /// </summary>
-    public static void aol(SetGetProtocolAddressDialog* p)
+    public static void SetGetProtocolAddressDialog_UpdateAddressField(SetGetProtocolAddressDialog* p)
     {
         CWnd* address = CWnd_GetDlgItem((CWnd*)p, 1042);
         if (SetGetProtocolAddressDialog_ReadProtocolType(p) == 3)

@@ -11,7 +11,7 @@ internal unsafe partial class Module
     public static int VALBEMEXUploadFileDlg_OnInitDialog(VALBEMEXUploadFileDlg* p)
     {
         CDialog_OnInitDialog((CDialog*)p);
-        avo(p);
+        VALBEMEXUploadFileDlg_InitData(p);
         return 1;
     }
 
@@ -104,11 +104,6 @@ internal unsafe partial class Module
                 break;
         }
         return CWnd_Default(p);
-    }
-
-    public static int avo(VALBEMEXUploadFileDlg* p)
-    {
-        return VALBEMEXUploadFileDlg_InitData(p);
     }
 
     /// <summary>
