@@ -86,18 +86,18 @@ internal unsafe partial class Module
 
     [DllImport("stubs", EntryPoint = "CString_Assign_Text")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-    public static extern ATL.at* CString_Assign(ATL.at* str, sbyte* source);
+    public static extern ATL.CString* CString_Assign(ATL.CString* str, sbyte* source);
 
     [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SpecialName, SuppressUnmanagedCodeSecurity]
-    public static extern ATL.at* CString_Construct(ATL.at* str);
+    public static extern ATL.CString* CString_Construct(ATL.CString* str);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SpecialName, SuppressUnmanagedCodeSecurity]
     public static extern CException* CException_Construct(CException* exception);
 
     [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-    public static extern void CString_Destruct(ATL.at* str);
+    public static extern void CString_Destruct(ATL.CString* str);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern int GdipDisposeImage(Gdiplus.GpImage* image);
@@ -141,7 +141,7 @@ internal unsafe partial class Module
 
     [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-    public static extern sbyte* CSimpleString_GetString(ATL.dj* str);
+    public static extern sbyte* CSimpleString_GetString(ATL.CSimpleString* str);
 
     [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
@@ -158,23 +158,23 @@ internal unsafe partial class Module
 
     [DllImport("stubs", EntryPoint = "CString_Construct_Copy")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SpecialName, SuppressUnmanagedCodeSecurity]
-    public static extern ATL.at* CString_Construct(ATL.at* str, ATL.at* source);
+    public static extern ATL.CString* CString_Construct(ATL.CString* str, ATL.CString* source);
 
     [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-    public static extern int CSimpleString_GetLength(ATL.dj* str);
+    public static extern int CSimpleString_GetLength(ATL.CSimpleString* str);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern int StringLength(sbyte* str);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-    public static extern void CSimpleString_Concatenate(ATL.dj* str, sbyte* first, int firstLength, sbyte* second, int secondLength);
+    public static extern void CSimpleString_Concatenate(ATL.CSimpleString* str, sbyte* first, int firstLength, sbyte* second, int secondLength);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-    public static extern ATL.IAtlStringMgr* CSimpleString_GetManager(ATL.dj* str);
+    public static extern ATL.IAtlStringMgr* CSimpleString_GetManager(ATL.CSimpleString* str);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SpecialName, SuppressUnmanagedCodeSecurity]
-    public static extern ATL.at* CString_Construct(ATL.at* str, ATL.IAtlStringMgr* manager);
+    public static extern ATL.CString* CString_Construct(ATL.CString* str, ATL.IAtlStringMgr* manager);
 
     [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
@@ -191,24 +191,24 @@ internal unsafe partial class Module
 
     [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SpecialName, SuppressUnmanagedCodeSecurity]
-    public static extern ATL.dj* CSimpleString_Construct(ATL.dj* str, ATL.ab* source);
+    public static extern ATL.CSimpleString* CSimpleString_Construct(ATL.CSimpleString* str, ATL.CSimpleString* source);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern void Exception_Destruct(exception* exception);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-    public static extern void StdString_Destruct(std.d* str);
+    public static extern void StdString_Destruct(std.basic_string* str);
 
     [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-    public static extern sbyte* StdString_CStr(std.d* str);
+    public static extern sbyte* StdString_CStr(std.basic_string* str);
 
     [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern void* memmove(void* destination, void* source, uint count);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SpecialName, SuppressUnmanagedCodeSecurity]
-    public static extern std.d* StdString_Construct(std.d* str, std.d* source);
+    public static extern std.basic_string* StdString_Construct(std.basic_string* str, std.basic_string* source);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SpecialName, SuppressUnmanagedCodeSecurity]
     public static extern exception* Exception_Construct(exception* exception, exception* source);
@@ -221,7 +221,7 @@ internal unsafe partial class Module
 
     [DllImport("stubs", EntryPoint = "CString_Construct_Text")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SpecialName, SuppressUnmanagedCodeSecurity]
-    public static extern ATL.at* CString_Construct(ATL.at* str, sbyte* source);
+    public static extern ATL.CString* CString_Construct(ATL.CString* str, sbyte* source);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SpecialName, SuppressUnmanagedCodeSecurity]
     public static extern SWFFCReceiveTelegramFactory* ReceiveTelegramFactory_Construct(SWFFCReceiveTelegramFactory* factory);
@@ -240,13 +240,13 @@ internal unsafe partial class Module
     public static extern FCReceiveTelegram* FCReceiveTelegram_Construct(FCReceiveTelegram* telegram, byte* data, uint length);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-    public static extern ATL.at* CString_Assign(ATL.at* str, ATL.at* source);
+    public static extern ATL.CString* CString_Assign(ATL.CString* str, ATL.CString* source);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-    public static extern void CSimpleString_ReleaseBuffer(ATL.dj* str, int newLength);
+    public static extern void CSimpleString_ReleaseBuffer(ATL.CSimpleString* str, int newLength);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-    public static extern sbyte* CSimpleString_GetBuffer(ATL.dj* str, int minBufferLength);
+    public static extern sbyte* CSimpleString_GetBuffer(ATL.CSimpleString* str, int minBufferLength);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern void FCReceiveTelegram_Destruct(FCReceiveTelegram* telegram);
@@ -489,7 +489,7 @@ internal unsafe partial class Module
     public static extern void CWnd_SetWindowText(CWnd* wnd, sbyte* lpsz);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-    public static extern sbyte* CSimpleString_GetBuffer(ATL.dj* str);
+    public static extern sbyte* CSimpleString_GetBuffer(ATL.CSimpleString* str);
 
     [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
@@ -497,7 +497,7 @@ internal unsafe partial class Module
 
     [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-    public static extern void CWnd_GetWindowText(CWnd* wnd, ATL.at* lpszString);
+    public static extern void CWnd_GetWindowText(CWnd* wnd, ATL.CString* lpszString);
 
     [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
@@ -505,11 +505,11 @@ internal unsafe partial class Module
 
     [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-    public static extern void DDX_Text(CDataExchange* pDX, int nIDC, ATL.at* value);
+    public static extern void DDX_Text(CDataExchange* pDX, int nIDC, ATL.CString* value);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
-    public static extern bool CSimpleString_IsEmpty(ATL.dj* str);
+    public static extern bool CSimpleString_IsEmpty(ATL.CSimpleString* str);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern int CWnd_EnableWindow(CWnd* wnd, int bEnable);
@@ -525,7 +525,7 @@ internal unsafe partial class Module
     public static extern int lstrcmpiA(sbyte* string1, sbyte* string2);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SpecialName, SuppressUnmanagedCodeSecurity]
-    public static extern std.d* StdString_Construct(std.d* str, sbyte* source);
+    public static extern std.basic_string* StdString_Construct(std.basic_string* str, sbyte* source);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern void CButton_Destruct(CButton* button);
@@ -625,10 +625,10 @@ internal unsafe partial class Module
     public static extern uint SetTimer(HWND__* hWnd, uint nIDEvent, uint uElapse, void* lpTimerFunc);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-    public static extern void UDPCommConfig_SetLocalAddress(SWFUDPCommConfig* config, std.d* address, ushort port);
+    public static extern void UDPCommConfig_SetLocalAddress(SWFUDPCommConfig* config, std.basic_string* address, ushort port);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-    public static extern void UDPCommConfig_SetRemoteAddress(SWFUDPCommConfig* config, std.d* address, ushort port);
+    public static extern void UDPCommConfig_SetRemoteAddress(SWFUDPCommConfig* config, std.basic_string* address, ushort port);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SpecialName, SuppressUnmanagedCodeSecurity]
     public static extern SWFUDPCommConfig* UDPCommConfig_Construct(SWFUDPCommConfig* config);
@@ -656,10 +656,10 @@ internal unsafe partial class Module
     public static extern CPaintDC* CPaintDC_Construct(CPaintDC* dc, CWnd* wnd);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-    public static extern void CComboBox_GetLBText(CComboBox* comboBox, int nIndex, ATL.at* text);
+    public static extern void CComboBox_GetLBText(CComboBox* comboBox, int nIndex, ATL.CString* text);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-    public static extern int CString_Replace(ATL.at* str, sbyte* oldText, sbyte* newText);
+    public static extern int CString_Replace(ATL.CString* str, sbyte* oldText, sbyte* newText);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern void CCmdTarget_BeginWaitCursor(CCmdTarget* target);
@@ -671,7 +671,7 @@ internal unsafe partial class Module
     public static extern int fclose(_iobuf* stream);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-    public static extern int CString_Find(ATL.at* str, sbyte* sub);
+    public static extern int CString_Find(ATL.CString* str, sbyte* sub);
 
     [DllImport("stubs")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
@@ -693,7 +693,7 @@ internal unsafe partial class Module
     public static extern void SerialCommConfig_SetStopBits(VALBEMEXSerialCommConfig* config, int value);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-    public static extern void SerialCommConfig_SetPort(VALBEMEXSerialCommConfig* config, std.d* port);
+    public static extern void SerialCommConfig_SetPort(VALBEMEXSerialCommConfig* config, std.basic_string* port);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SpecialName, SuppressUnmanagedCodeSecurity]
     public static extern VALBEMEXSerialCommConfig* SerialCommConfig_Construct(VALBEMEXSerialCommConfig* config);
@@ -725,7 +725,7 @@ internal unsafe partial class Module
     public static extern sbyte* itoa(int value, sbyte* buffer, int radix);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-    public static extern ATL.at* CFileDialog_GetPathName(CFileDialog* dialog, ATL.at* result);
+    public static extern ATL.CString* CFileDialog_GetPathName(CFileDialog* dialog, ATL.CString* result);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern void CFileDialog_Destruct(CFileDialog* dialog);
@@ -750,7 +750,7 @@ internal unsafe partial class Module
     public static extern void DebugOutput(sbyte* text);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-    public static extern int CString_LoadString(ATL.at* str, uint id);
+    public static extern int CString_LoadString(ATL.CString* str, uint id);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern int SetPriorityClass(void* process, uint priorityClass);
@@ -853,13 +853,13 @@ internal unsafe partial class Module
     public static extern sbyte* _strdup(sbyte* source);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-    public static extern int CString_CompareNoCase(ATL.at* str, sbyte* other);
+    public static extern int CString_CompareNoCase(ATL.CString* str, sbyte* other);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-    public static extern ATL.at* CString_Left(ATL.at* str, ATL.at* result, int count);
+    public static extern ATL.CString* CString_Left(ATL.CString* str, ATL.CString* result, int count);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-    public static extern int CString_FindFrom(ATL.at* str, sbyte* sub, int start);
+    public static extern int CString_FindFrom(ATL.CString* str, sbyte* sub, int start);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern int SHGetMalloc(IMalloc** malloc);
@@ -874,7 +874,7 @@ internal unsafe partial class Module
     public static extern void _splitpath(sbyte* path, sbyte* drive, sbyte* dir, sbyte* fname, sbyte* ext);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-    public static extern ATL.at* CFileDialog_GetNextPathName(CFileDialog* dialog, ATL.at* result, __POSITION** position);
+    public static extern ATL.CString* CFileDialog_GetNextPathName(CFileDialog* dialog, ATL.CString* result, __POSITION** position);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     public static extern tagOFNA* CFileDialog_GetOFNConst(CFileDialog* dialog);
@@ -964,16 +964,16 @@ internal unsafe partial class Module
     }
 
     [SpecialName]
-    public static ATL.at* CString_Construct(ATL.at* p, ATL.ab* strSrc)
+    public static ATL.CString* CString_Construct(ATL.CString* p, ATL.CSimpleString* strSrc)
     {
-        CSimpleString_Construct((ATL.dj*)p, strSrc);
+        CSimpleString_Construct((ATL.CSimpleString*)p, strSrc);
         return p;
     }
 
     public static sbyte* LogicError_What(std.logic_error* p)
     {
         // The message string is stored 12 bytes into the logic_error object.
-        return StdString_CStr((std.d*)((nint)p + 12));
+        return StdString_CStr((std.basic_string*)((nint)p + 12));
     }
 
     /// <summary>
@@ -1010,7 +1010,7 @@ internal unsafe partial class Module
     /// Makes the buffer writable for at least nLength characters, never shrinking below the current
     /// length.
     /// </summary>
-    public static void CSimpleString_PrepareWrite(ATL.ab* p, int nLength)
+    public static void CSimpleString_PrepareWrite(ATL.CSimpleString* p, int nLength)
     {
         // The string data header sits 16 bytes before the characters: length at +4, allocated size
         // at +8, reference count at +12.
@@ -1053,7 +1053,7 @@ internal unsafe partial class Module
     [SpecialName]
     public static VALBEMEXString* VALBEMEXString_Construct(VALBEMEXString* p, sbyte* str_i)
     {
-        CString_Construct((ATL.at*)p, str_i);
+        CString_Construct((ATL.CString*)p, str_i);
         return p;
     }
 
@@ -1105,7 +1105,7 @@ internal unsafe partial class Module
     /// Returns a pointer the caller may write to, copying a shared buffer first so other strings
     /// are unchanged.
     /// </summary>
-    public static sbyte* CSimpleString_GetBufferForWrite(ATL.ab* p)
+    public static sbyte* CSimpleString_GetBufferForWrite(ATL.CSimpleString* p)
     {
         ATL.CStringData* data = (ATL.CStringData*)(*(int*)p - 16);
         if (*(int*)((nint)data + 12) > 1)
@@ -1234,10 +1234,10 @@ internal unsafe partial class Module
         return true;
     }
 
-    public static void ProfibusViaTCPTransmission_Log(VALBEMEXProfibusViaTCPTransmission* p, ATL.at* log_i)
+    public static void ProfibusViaTCPTransmission_Log(VALBEMEXProfibusViaTCPTransmission* p, ATL.CString* log_i)
     {
         // The logger is embedded at offset 20 of the transmission.
-        VALBEMEXLogger_Log((VALBEMEXLogger*)((nint)p + 20), CSimpleString_GetString((ATL.dj*)log_i));
+        VALBEMEXLogger_Log((VALBEMEXLogger*)((nint)p + 20), CSimpleString_GetString((ATL.CSimpleString*)log_i));
     }
 
     [SpecialName]
@@ -1276,7 +1276,7 @@ internal unsafe partial class Module
     /// Forks shared string data: the characters move into a private block for at least nLength
     /// characters, and the shared data loses this string's reference.
     /// </summary>
-    public static void CSimpleString_Fork(ATL.ab* p, int nLength)
+    public static void CSimpleString_Fork(ATL.CSimpleString* p, int nLength)
     {
         ATL.CStringData* data = (ATL.CStringData*)(*(int*)p - 16);
         int length = *(int*)((nint)data + 4);
@@ -1296,7 +1296,7 @@ internal unsafe partial class Module
     /// <summary>
     /// Grows a private string block so that it holds nLength characters.
     /// </summary>
-    public static void CSimpleString_Reallocate(ATL.ab* p, int nLength)
+    public static void CSimpleString_Reallocate(ATL.CSimpleString* p, int nLength)
     {
         ATL.CStringData* data = (ATL.CStringData*)(*(int*)p - 16);
         ATL.CStringData* grown = (ATL.CStringData*)@new((uint)(16 + nLength + 1));

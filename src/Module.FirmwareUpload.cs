@@ -86,9 +86,9 @@ internal unsafe partial class Module
         return VALBEMEXEvent_Wait((VALBEMEXEvent*)((nint)p + 12), timeout_i);
     }
 
-    public static void FirmwareUpload_Log(FirmwareUpload* p, ATL.at* log_i)
+    public static void FirmwareUpload_Log(FirmwareUpload* p, ATL.CString* log_i)
     {
-        VALBEMEXLogger_Log((VALBEMEXLogger*)((nint)p + 92), CSimpleString_GetString((ATL.dj*)log_i));
+        VALBEMEXLogger_Log((VALBEMEXLogger*)((nint)p + 92), CSimpleString_GetString((ATL.CSimpleString*)log_i));
     }
 
     public static void FirmwareUpload_ChangeSlaveAddress(FirmwareUpload* p, byte ucNewProfiSlaveAddress)

@@ -7,12 +7,12 @@ internal unsafe partial class Module
     /// Destroys every 48-byte item, frees the block and resets all three pointers, so the vector is
     /// left empty and valid.
     /// </summary>
-    public static void FlashItemVector_Tidy(std.jp* p)
+    public static void FlashItemVector_Tidy(std.vector* p)
     {
         uint first = (uint)(*(int*)((nint)p + 4));
         if (first != 0u)
         {
-            FlashItem_Destroy((LanreLixDlg.T_FLASHITEM*)first, (LanreLixDlg.T_FLASHITEM*)(*(int*)((nint)p + 8)), (std.jr*)p, default(std._Nonscalar_ptr_iterator_tag));
+            FlashItem_Destroy((LanreLixDlg.T_FLASHITEM*)first, (LanreLixDlg.T_FLASHITEM*)(*(int*)((nint)p + 8)), (std.allocator*)p, default(std._Nonscalar_ptr_iterator_tag));
             delete((void*)(*(int*)((nint)p + 4)));
         }
         *(int*)((nint)p + 4) = 0;
@@ -20,7 +20,7 @@ internal unsafe partial class Module
         *(int*)((nint)p + 12) = 0;
     }
 
-    public static uint FlashItemVector_Size(std.jp* p)
+    public static uint FlashItemVector_Size(std.vector* p)
     {
         uint first = (uint)(*(int*)((nint)p + 4));
         if (first == 0u)
@@ -32,20 +32,20 @@ internal unsafe partial class Module
         return (uint)((*(int*)((nint)p + 8) - (int)first) / 48);
     }
 
-    public static void FlashItemVector_Destroy(std.jp* p, LanreLixDlg.T_FLASHITEM* _First, LanreLixDlg.T_FLASHITEM* _Last)
+    public static void FlashItemVector_Destroy(std.vector* p, LanreLixDlg.T_FLASHITEM* _First, LanreLixDlg.T_FLASHITEM* _Last)
     {
-        FlashItem_Destroy(_First, _Last, (std.jr*)p, default(std._Nonscalar_ptr_iterator_tag));
+        FlashItem_Destroy(_First, _Last, (std.allocator*)p, default(std._Nonscalar_ptr_iterator_tag));
     }
 
-    public static LanreLixDlg.T_FLASHITEM* FlashItemVector_UninitializedFill(std.jp* p, LanreLixDlg.T_FLASHITEM* _Ptr, uint _Count, LanreLixDlg.T_FLASHITEM* _Val)
+    public static LanreLixDlg.T_FLASHITEM* FlashItemVector_UninitializedFill(std.vector* p, LanreLixDlg.T_FLASHITEM* _Ptr, uint _Count, LanreLixDlg.T_FLASHITEM* _Val)
     {
-        FlashItem_UninitializedFill(_Ptr, _Count, _Val, (std.jr*)p, default(std._Nonscalar_ptr_iterator_tag));
+        FlashItem_UninitializedFill(_Ptr, _Count, _Val, (std.allocator*)p, default(std._Nonscalar_ptr_iterator_tag));
         return (LanreLixDlg.T_FLASHITEM*)((int)(_Count * 48u) + (nint)_Ptr);
     }
 
-    public static LanreLixDlg.T_FLASHITEM* FlashItemVector_UninitializedCopy(std.jp* p, LanreLixDlg.T_FLASHITEM* _First, LanreLixDlg.T_FLASHITEM* _Last, LanreLixDlg.T_FLASHITEM* _Ptr)
+    public static LanreLixDlg.T_FLASHITEM* FlashItemVector_UninitializedCopy(std.vector* p, LanreLixDlg.T_FLASHITEM* _First, LanreLixDlg.T_FLASHITEM* _Last, LanreLixDlg.T_FLASHITEM* _Ptr)
     {
-        return FlashItem_UninitializedCopy(_First, _Last, _Ptr, (std.jr*)p, default(std._Nonscalar_ptr_iterator_tag));
+        return FlashItem_UninitializedCopy(_First, _Last, _Ptr, (std.allocator*)p, default(std._Nonscalar_ptr_iterator_tag));
     }
 
     /// <summary>
@@ -55,9 +55,9 @@ internal unsafe partial class Module
     [SpecialName]
     public static LanreLixDlg.T_FLASHITEM* FlashItem_CopyConstruct(LanreLixDlg.T_FLASHITEM* p, LanreLixDlg.T_FLASHITEM* source)
     {
-        CString_Construct((ATL.at*)p, (ATL.at*)source);
+        CString_Construct((ATL.CString*)p, (ATL.CString*)source);
         *(byte*)((nint)p + 4) = *(byte*)((nint)source + 4);
-        CString_Construct((ATL.at*)((nint)p + 8), (ATL.at*)((nint)source + 8));
+        CString_Construct((ATL.CString*)((nint)p + 8), (ATL.CString*)((nint)source + 8));
         *(byte*)((nint)p + 12) = *(byte*)((nint)source + 12);
         *(byte*)((nint)p + 13) = *(byte*)((nint)source + 13);
         *(byte*)((nint)p + 14) = *(byte*)((nint)source + 14);
@@ -66,11 +66,11 @@ internal unsafe partial class Module
         *(byte*)((nint)p + 24) = *(byte*)((nint)source + 24);
         *(byte*)((nint)p + 25) = *(byte*)((nint)source + 25);
         *(byte*)((nint)p + 26) = *(byte*)((nint)source + 26);
-        CString_Construct((ATL.at*)((nint)p + 28), (ATL.at*)((nint)source + 28));
-        CString_Construct((ATL.at*)((nint)p + 32), (ATL.at*)((nint)source + 32));
-        CString_Construct((ATL.at*)((nint)p + 36), (ATL.at*)((nint)source + 36));
-        CString_Construct((ATL.at*)((nint)p + 40), (ATL.at*)((nint)source + 40));
-        CString_Construct((ATL.at*)((nint)p + 44), (ATL.at*)((nint)source + 44));
+        CString_Construct((ATL.CString*)((nint)p + 28), (ATL.CString*)((nint)source + 28));
+        CString_Construct((ATL.CString*)((nint)p + 32), (ATL.CString*)((nint)source + 32));
+        CString_Construct((ATL.CString*)((nint)p + 36), (ATL.CString*)((nint)source + 36));
+        CString_Construct((ATL.CString*)((nint)p + 40), (ATL.CString*)((nint)source + 40));
+        CString_Construct((ATL.CString*)((nint)p + 44), (ATL.CString*)((nint)source + 44));
         return p;
     }
 
@@ -85,7 +85,7 @@ internal unsafe partial class Module
         return _Dest;
     }
 
-    public static void FlashItem_Destroy(LanreLixDlg.T_FLASHITEM* _First, LanreLixDlg.T_FLASHITEM* _Last, std.jr* _Al, std._Nonscalar_ptr_iterator_tag tag)
+    public static void FlashItem_Destroy(LanreLixDlg.T_FLASHITEM* _First, LanreLixDlg.T_FLASHITEM* _Last, std.allocator* _Al, std._Nonscalar_ptr_iterator_tag tag)
     {
         while ((nint)_First != (nint)_Last)
         {
@@ -114,16 +114,16 @@ internal unsafe partial class Module
     /// </summary>
     public static void FlashItem_Destruct(LanreLixDlg.T_FLASHITEM* p)
     {
-        CString_Destruct((ATL.at*)((nint)p + 44));
-        CString_Destruct((ATL.at*)((nint)p + 40));
-        CString_Destruct((ATL.at*)((nint)p + 36));
-        CString_Destruct((ATL.at*)((nint)p + 32));
-        CString_Destruct((ATL.at*)((nint)p + 28));
-        CString_Destruct((ATL.at*)((nint)p + 8));
-        CString_Destruct((ATL.at*)p);
+        CString_Destruct((ATL.CString*)((nint)p + 44));
+        CString_Destruct((ATL.CString*)((nint)p + 40));
+        CString_Destruct((ATL.CString*)((nint)p + 36));
+        CString_Destruct((ATL.CString*)((nint)p + 32));
+        CString_Destruct((ATL.CString*)((nint)p + 28));
+        CString_Destruct((ATL.CString*)((nint)p + 8));
+        CString_Destruct((ATL.CString*)p);
     }
 
-    public static void FlashItem_UninitializedFill(LanreLixDlg.T_FLASHITEM* _Ptr, uint _Count, LanreLixDlg.T_FLASHITEM* _Val, std.jr* _Al, std._Nonscalar_ptr_iterator_tag tag)
+    public static void FlashItem_UninitializedFill(LanreLixDlg.T_FLASHITEM* _Ptr, uint _Count, LanreLixDlg.T_FLASHITEM* _Val, std.allocator* _Al, std._Nonscalar_ptr_iterator_tag tag)
     {
         for (; _Count != 0u; _Count--)
         {
@@ -132,7 +132,7 @@ internal unsafe partial class Module
         }
     }
 
-    public static LanreLixDlg.T_FLASHITEM* FlashItem_UninitializedCopy(LanreLixDlg.T_FLASHITEM* _First, LanreLixDlg.T_FLASHITEM* _Last, LanreLixDlg.T_FLASHITEM* _Dest, std.jr* _Al, std._Nonscalar_ptr_iterator_tag tag)
+    public static LanreLixDlg.T_FLASHITEM* FlashItem_UninitializedCopy(LanreLixDlg.T_FLASHITEM* _First, LanreLixDlg.T_FLASHITEM* _Last, LanreLixDlg.T_FLASHITEM* _Dest, std.allocator* _Al, std._Nonscalar_ptr_iterator_tag tag)
     {
         return FlashItem_Copy(_First, _Last, _Dest, tag);
     }

@@ -31,7 +31,7 @@ internal unsafe partial class Module
     {
         sbyte* chars = (sbyte*)Marshal.StringToHGlobalAnsi(text);
         int str;
-        CString_Construct((ATL.at*)&str, chars);
+        CString_Construct((ATL.CString*)&str, chars);
         Marshal.FreeHGlobal((IntPtr)chars);
         return str;
     }
@@ -40,7 +40,7 @@ internal unsafe partial class Module
     {
         int message = CString_FromText(text);
         CWnd_MessageBox(p, (sbyte*)message, null, 0u);
-        CString_Destruct((ATL.at*)&message);
+        CString_Destruct((ATL.CString*)&message);
     }
 
     /// <summary>
@@ -49,8 +49,8 @@ internal unsafe partial class Module
     public static int CWnd_GetWindowTextString(CWnd* p)
     {
         int text;
-        CString_Construct((ATL.at*)&text);
-        CWnd_GetWindowText(p, (ATL.at*)&text);
+        CString_Construct((ATL.CString*)&text);
+        CWnd_GetWindowText(p, (ATL.CString*)&text);
         return text;
     }
 
@@ -179,7 +179,7 @@ internal unsafe partial class Module
     {
         int text = CWnd_GetWindowTextString((CWnd*)((nint)p + 172));
         *(int*)((nint)p + 160) = atoi((sbyte*)text);
-        CString_Destruct((ATL.at*)&text);
+        CString_Destruct((ATL.CString*)&text);
         byte address = LanreLixDlg_GetProfibusAddress(p);
         FirmwareUpload* upload = (FirmwareUpload*)(*(int*)((nint)p + 116));
         FirmwareUpload_ChangeSlaveAddress(upload, address);
@@ -209,8 +209,8 @@ internal unsafe partial class Module
             message = "Slave " + address + " answers.";
         }
         int log = CString_FromText(message);
-        FirmwareUpload_Log(upload, (ATL.at*)&log);
-        CString_Destruct((ATL.at*)&log);
+        FirmwareUpload_Log(upload, (ATL.CString*)&log);
+        CString_Destruct((ATL.CString*)&log);
         CWnd_MessageBoxText((CWnd*)p, message);
         FirmwareUpload_Finish(upload);
     }
@@ -237,11 +237,11 @@ internal unsafe partial class Module
         SetGetValueDialog* value = (SetGetValueDialog*)@new(124u);
         SetGetValueDialog_Construct(value, (CWnd*)p);
         record[FirmwareUpload_ReadRecord(upload, 2, 0, 255u, record)] = 0;
-        CString_Assign((ATL.at*)((nint)value + 120), (sbyte*)record);
+        CString_Assign((ATL.CString*)((nint)value + 120), (sbyte*)record);
         result = CDialog_DoModal((CDialog*)value);
         if (result == 1)
         {
-            ATL.dj* text = (ATL.dj*)((nint)value + 120);
+            ATL.CSimpleString* text = (ATL.CSimpleString*)((nint)value + 120);
             FirmwareUpload_WriteRecord(upload, 2, 0, (uint)CSimpleString_GetLength(text), (byte*)CSimpleString_GetString(text));
         }
         SetGetValueDialog_Destruct(value);

@@ -80,7 +80,7 @@ internal unsafe partial class Module
 
     public static void SetGetValueDialog_DoDataExchange(SetGetValueDialog* p, CDataExchange* pDX)
     {
-        DDX_Text(pDX, 1038, (ATL.at*)((nint)p + 120));
+        DDX_Text(pDX, 1038, (ATL.CString*)((nint)p + 120));
     }
 
     private static int protocolAddressDialogTable;
@@ -138,7 +138,7 @@ internal unsafe partial class Module
             int entry = CString_FromText(name);
             // 323 is CB_ADDSTRING.
             SendMessageA(list, 323u, 0u, entry);
-            CString_Destruct((ATL.at*)&entry);
+            CString_Destruct((ATL.CString*)&entry);
         }
         byte* record = stackalloc byte[255];
         if (FirmwareUpload_ReadRecord((FirmwareUpload*)(*(int*)((nint)p + 128)), 1, 0, 7u, record) == 7u)
@@ -147,7 +147,7 @@ internal unsafe partial class Module
             memmove((void*)((nint)p + 116), (void*)(record + 1), 6u);
             int address = CString_FromText(string.Join(".", record[1], record[2], record[3], record[4], record[5], record[6]));
             CWnd_SetWindowText(CWnd_GetDlgItem((CWnd*)p, 1042), (sbyte*)address);
-            CString_Destruct((ATL.at*)&address);
+            CString_Destruct((ATL.CString*)&address);
         }
         // 334 is CB_SETCURSEL.
         SendMessageA(list, 334u, *(byte*)((nint)p + 122), 0);
@@ -182,7 +182,7 @@ internal unsafe partial class Module
     {
         int text = CWnd_GetWindowTextString(CWnd_GetDlgItem((CWnd*)p, 1042));
         string[] numbers = new string((sbyte*)text).Split('.');
-        CString_Destruct((ATL.at*)&text);
+        CString_Destruct((ATL.CString*)&text);
         byte* address = (byte*)((nint)p + 116);
         for (int i = 0; i < 6; i++)
         {
@@ -206,13 +206,13 @@ internal unsafe partial class Module
     {
         CDialog_Construct((CDialog*)p, 132u, pParent);
         *(int*)p = DialogTable(ref valueDialogTable, CDialog_WindowProc, (wnd, pDX) => SetGetValueDialog_DoDataExchange((SetGetValueDialog*)wnd, pDX));
-        CString_Construct((ATL.at*)((nint)p + 120));
+        CString_Construct((ATL.CString*)((nint)p + 120));
         return p;
     }
 
     public static void SetGetValueDialog_Destruct(SetGetValueDialog* p)
     {
-        CString_Destruct((ATL.at*)((nint)p + 120));
+        CString_Destruct((ATL.CString*)((nint)p + 120));
         CDialog_Destruct((CDialog*)p);
     }
 }

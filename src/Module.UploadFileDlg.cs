@@ -140,12 +140,12 @@ internal unsafe partial class Module
             FirmwareUpload_WaitForConnection(upload, 1000);
             CFile_Close(file);
             int log = CString_FromText("Uploaded " + sent + " of " + length + " bytes in " + blocks + " blocks.");
-            FirmwareUpload_Log(upload, (ATL.at*)&log);
-            CString_Destruct((ATL.at*)&log);
+            FirmwareUpload_Log(upload, (ATL.CString*)&log);
+            CString_Destruct((ATL.CString*)&log);
         }
         CFile_Destruct(file);
         delete((void*)file);
-        CString_Destruct((ATL.at*)&path);
+        CString_Destruct((ATL.CString*)&path);
         if (opened)
         {
             CDialog_OnOK((CDialog*)p);

@@ -40,22 +40,20 @@ internal struct VALBEMEXCriticalSection
 
 namespace ATL
 {
-    internal struct ab { }
-    internal struct at { }
-    internal struct dj { }
-    internal struct l { }
     internal struct CAtlBaseModule { }
     internal struct CComCriticalSection { }
+    internal struct CSimpleString { }
+    internal struct CString { }
     internal struct CStringData { }
     internal struct IAtlStringMgr { }
 }
 
 namespace std
 {
-    internal struct d { }
-    internal struct jp { }
-    internal struct jr { }
+    internal struct allocator { }
+    internal struct basic_string { }
     internal struct logic_error { }
+    internal struct vector { }
     internal struct _Nonscalar_ptr_iterator_tag { }
 }
 

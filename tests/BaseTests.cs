@@ -27,7 +27,7 @@ public unsafe class StringTests
     public void CString_Construct_SharesTheSourceData()
     {
         int source = Module.CString_FromText("slave"), copy;
-        Module.CString_Construct((ATL.at*)&copy, (ATL.ab*)&source);
+        Module.CString_Construct((ATL.CString*)&copy, (ATL.CSimpleString*)&source);
         Assert.Equal(source, copy);
         Assert.Equal(2, References(source));
     }
@@ -37,7 +37,7 @@ public unsafe class StringTests
     {
         int str = Module.CString_FromText("abc"), copy;
         Module.VALBEMEXString_Construct((VALBEMEXString*)&copy, (VALBEMEXString*)&str);
-        Module.CSimpleString_PrepareWrite((ATL.ab*)&copy, 3);
+        Module.CSimpleString_PrepareWrite((ATL.CSimpleString*)&copy, 3);
         *(byte*)copy = (byte)'x';
         Assert.Equal("abc", Text(str));
         Assert.Equal("xbc", Text(copy));
@@ -49,17 +49,17 @@ public unsafe class StringTests
     public void PrepareWrite_DoublesUpTo1024AndThenGrowsBy1024()
     {
         int small = Module.CString_FromText("abc"), large = Module.CString_FromText("abc");
-        Module.CSimpleString_PrepareWrite((ATL.ab*)&small, 600);
+        Module.CSimpleString_PrepareWrite((ATL.CSimpleString*)&small, 600);
         Assert.Equal(600, Allocated(small));
-        Module.CSimpleString_PrepareWrite((ATL.ab*)&small, 601);
+        Module.CSimpleString_PrepareWrite((ATL.CSimpleString*)&small, 601);
         Assert.Equal(1200, Allocated(small));
         Assert.Equal("abc", Text(small));
-        Module.CSimpleString_PrepareWrite((ATL.ab*)&large, 2000);
-        Module.CSimpleString_PrepareWrite((ATL.ab*)&large, 2001);
+        Module.CSimpleString_PrepareWrite((ATL.CSimpleString*)&large, 2000);
+        Module.CSimpleString_PrepareWrite((ATL.CSimpleString*)&large, 2001);
         Assert.Equal(3024, Allocated(large));
         // A request below the current length keeps the buffer.
         int before = large;
-        Module.CSimpleString_PrepareWrite((ATL.ab*)&large, 1);
+        Module.CSimpleString_PrepareWrite((ATL.CSimpleString*)&large, 1);
         Assert.Equal(before, large);
     }
 
@@ -67,9 +67,9 @@ public unsafe class StringTests
     public void GetBufferForWrite_CopiesOnlyASharedBuffer()
     {
         int str = Module.CString_FromText("value"), copy;
-        Assert.Equal((nint)str, (nint)Module.CSimpleString_GetBufferForWrite((ATL.ab*)&str));
+        Assert.Equal((nint)str, (nint)Module.CSimpleString_GetBufferForWrite((ATL.CSimpleString*)&str));
         Module.VALBEMEXString_Construct((VALBEMEXString*)&copy, (VALBEMEXString*)&str);
-        sbyte* buffer = Module.CSimpleString_GetBufferForWrite((ATL.ab*)&copy);
+        sbyte* buffer = Module.CSimpleString_GetBufferForWrite((ATL.CSimpleString*)&copy);
         Assert.NotEqual((nint)str, (nint)buffer);
         Assert.Equal("value", new string(buffer));
         Assert.Equal(1, References(str));
@@ -124,7 +124,7 @@ public unsafe class BaseTests
     public void FlashItemVector_CopiesItemsAndTidiesThem()
     {
         LanreLixDlg.T_FLASHITEM* a = Item("a"), b = Item("b");
-        var vector = (std.jp*)Module.@new(16u);
+        var vector = (std.vector*)Module.@new(16u);
         var first = (LanreLixDlg.T_FLASHITEM*)Module.@new(144u);
         LanreLixDlg.T_FLASHITEM* end = Module.FlashItemVector_UninitializedFill(vector, first, 2u, a);
         Assert.Equal((nint)first + 96, (nint)end);

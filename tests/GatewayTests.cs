@@ -98,7 +98,7 @@ public unsafe class GatewayTests
         // The logger prints to standard output: it goes to a file for the call.
         int saved = dup(1), file = open(path, 1 | 64 | 512, 384);
         dup2(file, 1);
-        Module.ProfibusViaTCPTransmission_Log(transmission, (ATL.at*)&text);
+        Module.ProfibusViaTCPTransmission_Log(transmission, (ATL.CString*)&text);
         dup2(saved, 1);
         close(file);
         close(saved);
