@@ -955,7 +955,7 @@ internal unsafe partial class Module
             {
                 if (!constructed)
                 {
-                    delete((void*)memory);
+                    delete(memory);
                 }
             }
             tagPool = instance;
@@ -1085,18 +1085,16 @@ internal unsafe partial class Module
         }
         catch
         {
-            int error;
             // -1073741801 is STATUS_NO_MEMORY, which maps to E_OUTOFMEMORY; every other exception
             // code maps to E_FAIL.
             if (-1073741801 != Marshal.GetExceptionCode())
             {
-                error = -2147467259;
+                result = -2147467259;
             }
             else
             {
-                error = -2147024882;
+                result = -2147024882;
             }
-            result = error;
         }
         return result;
     }
@@ -1147,7 +1145,7 @@ internal unsafe partial class Module
                 }
             }
             // Compares the whole pattern in bytes once the first character matches.
-            if (memcmp((void*)cursor, (void*)pCharSet, (uint)length) == 0)
+            if (memcmp(cursor, pCharSet, (uint)length) == 0)
             {
                 return cursor;
             }
@@ -1189,7 +1187,7 @@ internal unsafe partial class Module
         {
             if (!constructed)
             {
-                delete((void*)memory);
+                delete(memory);
             }
         }
         return (VALBEMEXTransmission*)transmission;
@@ -1288,7 +1286,7 @@ internal unsafe partial class Module
         memmove((void*)((nint)copy + 16), (void*)((nint)data + 16), (uint)(length + 1));
         if (InterlockedDecrement((int*)((nint)data + 12)) <= 0)
         {
-            delete((void*)data);
+            delete(data);
         }
         *(int*)p = (int)((nint)copy + 16);
     }
@@ -1300,9 +1298,9 @@ internal unsafe partial class Module
     {
         ATL.CStringData* data = (ATL.CStringData*)(*(int*)p - 16);
         ATL.CStringData* grown = (ATL.CStringData*)@new((uint)(16 + nLength + 1));
-        memmove((void*)grown, (void*)data, (uint)(16 + *(int*)((nint)data + 4) + 1));
+        memmove(grown, data, (uint)(16 + *(int*)((nint)data + 4) + 1));
         *(int*)((nint)grown + 8) = nLength;
-        delete((void*)data);
+        delete(data);
         *(int*)p = (int)((nint)grown + 16);
     }
 }

@@ -155,7 +155,7 @@ internal unsafe partial class Module
         *(byte*)((nint)factory + 12) = *(byte*)((nint)p + 100);
         *(int*)((nint)factory + 16) = *(int*)((nint)gateway + 1600);
         VALBEMEXTransmission* transmission = ProfibusDPAsyncTransmissionFactory_Create(factory, (ISWFReceiver*)p, null);
-        delete((void*)factory);
+        delete(factory);
         *(int*)((nint)p + 56) = (int)transmission;
         ProfibusDPAsyncTransmission_Open((VALBEMEXProfibusDPAsyncTransmission*)transmission);
     }

@@ -76,7 +76,7 @@ internal unsafe partial class Module
 
     public static LanreLixDlg.T_FLASHITEM* FlashItem_Copy(LanreLixDlg.T_FLASHITEM* _First, LanreLixDlg.T_FLASHITEM* _Last, LanreLixDlg.T_FLASHITEM* _Dest, std._Nonscalar_ptr_iterator_tag tag)
     {
-        while ((nint)_First != (nint)_Last)
+        while (_First != _Last)
         {
             FlashItem_CopyConstruct(_Dest, _First);
             _Dest = (LanreLixDlg.T_FLASHITEM*)((nint)_Dest + 48);
@@ -87,7 +87,7 @@ internal unsafe partial class Module
 
     public static void FlashItem_Destroy(LanreLixDlg.T_FLASHITEM* _First, LanreLixDlg.T_FLASHITEM* _Last, std.allocator* _Al, std._Nonscalar_ptr_iterator_tag tag)
     {
-        while ((nint)_First != (nint)_Last)
+        while (_First != _Last)
         {
             FlashItem_Destruct(_First);
             _First = (LanreLixDlg.T_FLASHITEM*)((nint)_First + 48);
@@ -100,7 +100,7 @@ internal unsafe partial class Module
     /// </summary>
     public static LanreLixDlg.T_FLASHITEM* FlashItem_CopyBackward(LanreLixDlg.T_FLASHITEM* _First, LanreLixDlg.T_FLASHITEM* _Last, LanreLixDlg.T_FLASHITEM* _Dest, std._Nonscalar_ptr_iterator_tag tag)
     {
-        while ((nint)_Last != (nint)_First)
+        while (_Last != _First)
         {
             _Last = (LanreLixDlg.T_FLASHITEM*)((nint)_Last - 48);
             _Dest = (LanreLixDlg.T_FLASHITEM*)((nint)_Dest - 48);

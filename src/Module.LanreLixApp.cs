@@ -14,7 +14,7 @@ internal unsafe partial class Module
         CWinApp_Construct((CWinApp*)app, null);
         LanreLixApp_InitInstance(app);
         LanreLixApp_Cleanup(app);
-        delete((void*)app);
+        delete(app);
         return 0;
     }
 
@@ -27,7 +27,7 @@ internal unsafe partial class Module
         LanreLixDlg_Construct(dialog, null);
         CDialog_DoModal((CDialog*)dialog);
         LanreLixDlg_Destruct(dialog);
-        delete((void*)dialog);
+        delete(dialog);
         return 0;
     }
 }

@@ -108,7 +108,7 @@ internal unsafe partial class Module
                     CAboutDlg_Construct(about);
                     CDialog_DoModal((CDialog*)about);
                     CAboutDlg_Destruct(about);
-                    delete((void*)about);
+                    delete(about);
                     return 0;
                 }
                 break;
@@ -227,7 +227,7 @@ internal unsafe partial class Module
         SetGetProtocolAddressDialog_SetFirmwareUpload(protocol, upload);
         int result = CDialog_DoModal((CDialog*)protocol);
         SetGetProtocolAddressDialog_Destruct(protocol);
-        delete((void*)protocol);
+        delete(protocol);
         if (result != 1)
         {
             return;
@@ -245,7 +245,7 @@ internal unsafe partial class Module
             FirmwareUpload_WriteRecord(upload, 2, 0, (uint)CSimpleString_GetLength(text), (byte*)CSimpleString_GetString(text));
         }
         SetGetValueDialog_Destruct(value);
-        delete((void*)value);
+        delete(value);
         if (result != 1)
         {
             return;
@@ -260,7 +260,7 @@ internal unsafe partial class Module
             FirmwareUpload_WriteRecord(upload, 3, 0, 1u, &level);
         }
         VALBEMEXBrightnessModifierDlg_Destruct(brightness);
-        delete((void*)brightness);
+        delete(brightness);
     }
 
     /// <summary>
@@ -273,7 +273,7 @@ internal unsafe partial class Module
         VALBEMEXUploadFileDlg_SetFirmwareUpload(upload, (FirmwareUpload*)(*(int*)((nint)p + 116)));
         CDialog_DoModal((CDialog*)upload);
         VALBEMEXUploadFileDlg_Destruct(upload);
-        delete((void*)upload);
+        delete(upload);
     }
 
     public static void CAboutDlg_Destruct(CAboutDlg* p)

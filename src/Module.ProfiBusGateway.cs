@@ -27,7 +27,7 @@ internal unsafe partial class Module
             {
                 if (!constructed)
                 {
-                    delete((void*)memory);
+                    delete(memory);
                 }
             }
             profibusInterface = (AbstractProfibusInterface*)instance;

@@ -144,7 +144,7 @@ internal unsafe partial class Module
         if (FirmwareUpload_ReadRecord((FirmwareUpload*)(*(int*)((nint)p + 128)), 1, 0, 7u, record) == 7u)
         {
             SetGetProtocolAddressDialog_SetProtocolIndex(p, record[0] == 3 ? 1u : record[0] == 4 ? 2u : 0u);
-            memmove((void*)((nint)p + 116), (void*)(record + 1), 6u);
+            memmove((void*)((nint)p + 116), record + 1, 6u);
             int address = CString_FromText(string.Join(".", record[1], record[2], record[3], record[4], record[5], record[6]));
             CWnd_SetWindowText(CWnd_GetDlgItem((CWnd*)p, 1042), (sbyte*)address);
             CString_Destruct((ATL.CString*)&address);
@@ -196,7 +196,7 @@ internal unsafe partial class Module
         }
         byte* record = stackalloc byte[7];
         record[0] = protocol;
-        memmove((void*)(record + 1), (void*)address, 6u);
+        memmove(record + 1, address, 6u);
         FirmwareUpload_WriteRecord((FirmwareUpload*)(*(int*)((nint)p + 128)), 1, 0, 7u, record);
         CDialog_OnOK((CDialog*)p);
     }

@@ -134,7 +134,7 @@ internal unsafe partial class Module
             uint sent = 0u;
             for (uint i = 0u; i < blocks; i++)
             {
-                sent += FirmwareUpload_WriteRecord(upload, 4, (byte)i, CFile_Read(file, (void*)block, 240u), block);
+                sent += FirmwareUpload_WriteRecord(upload, 4, (byte)i, CFile_Read(file, block, 240u), block);
             }
             VALBEMEXUploadFileDlg_SetOpenDlgStateWaitForReturn(p);
             FirmwareUpload_WaitForConnection(upload, 1000);
@@ -144,7 +144,7 @@ internal unsafe partial class Module
             CString_Destruct((ATL.CString*)&log);
         }
         CFile_Destruct(file);
-        delete((void*)file);
+        delete(file);
         CString_Destruct((ATL.CString*)&path);
         if (opened)
         {
